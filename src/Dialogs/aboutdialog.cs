@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Welnedor.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for AboutDialog.xaml
+    /// </summary>
+    public partial class AboutDialog : Window
+    {
+        public AboutDialog()
+        {
+            try
+            {
+                InitializeComponent();
+                Tools.WindowTools.ApplyDefaultDialogTheme(this);
+
+                lblVersion.Content = Globals.Welnedor_Version;
+                lblWelnedorPatents.Content = Globals.Welnedor_Patents;
+
+            }
+            catch
+            { }
+        }
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+    }
+}

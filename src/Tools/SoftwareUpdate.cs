@@ -1,0 +1,152 @@
+using System;
+using System.Net;
+using System.IO;
+using System.Windows.Threading;
+using System.Windows;
+using Welnedor.Messaging;
+using Welnedor.Dialogs;
+
+namespace Welnedor.Tools
+{
+    class SoftwareUpdate
+    {
+        private const int BUFFER_SIZE = 1448;
+        /// <summary>
+        /// Static, so every new instance overwrites the version that pending callbacks compare
+        /// against.
+        /// </summary>
+        static string firmwareVersion;
+
+        public readonly string Welnedor_Server = "http://www.vendor.example/Firmware/UpdateFW.html";
+
+        public SoftwareUpdate(string currentVersion)
+        {
+            if (String.IsNullOrEmpty(currentVersion))
+                firmwareVersion = "0.0";
+            else
+                firmwareVersion = currentVersion;
+        }
+
+        /// <summary>
+        /// Always returns false; the real result arrives later through the update dialog.
+        /// </summary>
+        public bool UpdateAvailable()
+        {
+            WebRequest request = WebRequest.Create(Welnedor_Server) as HttpWebRequest;
+
+            WebRequestState state = null;
+
+            Uri fileURI = new Uri(Welnedor_Server);
+            state = new HttpWebRequestState(BUFFER_SIZE);
+
+            state.request = request;
+            if (request != null)
+            {
+                state.fileURI = fileURI;
+
+                // Record start time
+                state.transferStart = System.DateTime.Now;
+
+                request.BeginGetResponse(new AsyncCallback(RespCallback), state);
+            }
+
+            return (false);
+        }
+
+        /// <summary>
+        /// Compares only major and minor numbers, so "1.10" is newer than "1.9". Input with more
+        /// than two parts overflows the arrays, and the GUI version must have at least as many
+        /// parts as the web version.
+        /// </summary>
+        private static bool compareVersions(string webVersion, string guiVersion)
+        {
+            string[] stringW = { "", "" };
+            string[] guiVersionArray = { "", "" };
+
+            int[] intW = { 0, 0 };
+            int[] intG = { 0, 0 };
+
+
+            stringW = webVersion.Split('.');
+            guiVersionArray = guiVersion.Split('.');
+
+            for (int i = 0; i < stringW.Length; i++)
+            {
+                intW[i] = int.Parse(stringW[i]);
+                intG[i] = int.Parse(guiVersionArray[i]);
+
+            }
+
+            if (intW[0] > intG[0])
+            {
+                return true;
+            }
+            else if (intW[1] > intG[1] && intW[0] == intG[0])
+            {
+                return true;
+            }
+            return false;
+        }
+
+        private static void RespCallback(IAsyncResult asyncResult)
+        {
+            try
+            {
+                // State of request is asynchronous.
+                WebRequestState myRequestState = (WebRequestState)asyncResult.AsyncState;
+                WebRequest myWebRequest = myRequestState.request;
+
+                if (myRequestState.fileURI.Scheme == Uri.UriSchemeHttp)
+                {
+                    // Get the current metadat from the webpage.
+                    HttpWebResponse myHttpWebResponse = (HttpWebResponse)myWebRequest.EndGetResponse(asyncResult);
+
+                    using (StreamReader httpResponseStreamReader = new StreamReader(myHttpWebResponse.GetResponseStream()))
+                    {
+                        bool update = false;
+                        // Read the metadata into a variable.
+                        string webMetaData = httpResponseStreamReader.ReadToEnd();
+
+
+                        // Get the version from the file.
+                        string version = "";
+                        int versionIndex = 0;
+
+                        versionIndex = webMetaData.IndexOf("updtver=");
+                        // Takes exactly five characters after "updtver=", for example "12.34". If
+                        // the marker is missing, IndexOf returns -1 and reading starts at
+                        // character 7.
+                        version = webMetaData.Substring(versionIndex + 8, 5);
+
+                        update = compareVersions(version, firmwareVersion);
+
+                        // The dialog must be created on the UI thread, and this callback runs on a
+                        // thread-pool thread.
+                        Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                            {
+                                displayUpdateDialog(version, update);
+                            }));
+                    }
+                    myRequestState.response = myHttpWebResponse;
+
+                    // Get the whole file length.
+                    string status = myHttpWebResponse.StatusDescription;
+                    myRequestState.totalBytes = myRequestState.response.ContentLength;
+                    string len = myRequestState.response.ContentLength.ToString();
+                    myHttpWebResponse.Close();
+                }
+            }
+            catch (Exception e)
+            {
+                // Errors are shown from the thread-pool thread, not through the dispatcher.
+                ValnetraMessage.ShowError(string.Format("Failed getting current online version for firmware update.{0}{0}{1}", Environment.NewLine, e.Message));
+            }
+        }
+
+        public static void displayUpdateDialog(string version, bool update)
+        {
+            new UpdateSoftware(version, update, false) { Owner = Globals.MainWindow }.ShowDialog();
+        }
+        delegate void DummyDelegate();
+    }
+}
