@@ -24,6 +24,7 @@ namespace Welnedor
         OddDays = 3,
         EvenDays = 4,
         Off = 2,
+        Manual = WateringDays,
     }
 
     /// <summary>
@@ -79,6 +80,7 @@ namespace Welnedor
 
     public enum ZoneExposure
     {
+        NotSpecified = -1,
         FULL_SUN = 0x00,
         PARTIAL_SUN = 0x01,
         PARTIAL_SHADE = 0x02,
@@ -86,6 +88,7 @@ namespace Welnedor
     }
     public enum ZonePlants
     {
+        NotSpecified = -1,
         GRASS = 0x00,
         PLANTER = 0x01,
         SHRUBS = 0x02,

@@ -9,19 +9,674 @@ namespace Welnedor
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Documents;
-    using Ecxtra.Database;
     using Welnedor.Dialogs;
-    using Ecxtra.Helpers;
     using System.Windows.Controls.Primitives;
     using Welnedor.Messaging;
     using Welnedor.Controls;
-    using UsbApi;
-    using NormalControl;
     using System.Windows.Documents;
     using Welnedor.Weather;
+    using System.Diagnostics;
+    using System.Windows.Interop;
+    using UsbComm.Tools;
+    using Welnedor.Advisor;
+    using Welnedor.DataStructures;
+    using Welnedor.Factories;
+    using Welnedor.Tools;
+    using Welnedor.Tools.BindingConverters;
 
     public partial class MainWindow : Window
     {
+        #region Fields and Properties
+        /// <summary>
+        /// Set while the window shows a program's values, so the edit handlers leave the program alone.
+        /// </summary>
+        private bool m_showingPrograms;
+        private bool m_devicePresent;
+        private bool ShowErrorMessage;
+        private TimeInput[] m_startTimeInputs;
+        private int[] m_runtimes = new int[3];
+        private SchedulePrintManager m_printManager = new SchedulePrintManager();
+        private const int WM_DEVICECHANGE = 0x0219;
+
+        public bool m_manualMode;
+        public int previousRestriction;
+
+        public bool IsSiteModified { get; set; }
+
+        /// <summary>
+        /// The zone count chosen in the new site dialog; CreateDefaultSite adds that many zones.
+        /// </summary>
+        public byte NewNumberOfZones { get; set; }
+
+        public string NewSiteName { get; set; }
+
+        /// <summary>
+        /// Program run times of the selected zone, as shown. A raised value stops where the
+        /// program would run into its next start time.
+        /// </summary>
+        public int ProARuntime { get { return m_runtimes[0]; } set { setRuntime(0, value, tbProARunTime); } }
+        public int ProBRuntime { get { return m_runtimes[1]; } set { setRuntime(1, value, tbProBRunTime); } }
+        public int ProCRuntime { get { return m_runtimes[2]; } set { setRuntime(2, value, tbProCRunTime); } }
+
+        /// <summary>
+        /// Raised when the controller is plugged in or removed.
+        /// </summary>
+        public event EventHandler DeviceConnected;
+        public event EventHandler DeviceDisconnected;
+        #endregion
+
+        #region Start and Close
+        public MainWindow()
+        {
+            InitializeComponent();
+            m_cal.setTimeInputList();
+
+            cbExposure.SetEnumerationBased(typeof(ExposureTypes));
+            cbSprinkler.SetEnumerationBased(typeof(SprinklerTypes));
+            cbPlant.SetEnumerationBased(typeof(PlantTypes));
+            cbSlope.SetEnumerationBased(typeof(SlopeTypes));
+            cbSoil.SetEnumerationBased(typeof(SoilTypes));
+            cbHumidity.SetEnumerationBased(typeof(HumidityTypes));
+            cbWind.SetEnumerationBased(typeof(WindTypes));
+
+            // Each frequency entry sits at the index of its ScheduleTypes value.
+            foreach (ComboBox cb in new ComboBox[] { cbProAFrequency, cbProBFrequency, cbProCFrequency })
+                cb.AddItems("Watering Days", "Interval Days", "Off", "Odd Days", "Even Days");
+            foreach (Panel panel in new Panel[] { spProADays, spProBDays, spProCDays })
+            {
+                for (int day = 0; day < 7; day++)
+                {
+                    CheckBox cb = new CheckBox { Content = ((DayOfWeek)day).ToString().Substring(0, 2), Tag = (ScheduledDays)(1 << day), Margin = new Thickness(0, 0, 4, 0) };
+                    cb.Click += cbProgramDay_Click;
+                    panel.Children.Add(cb);
+                }
+            }
+
+            m_startTimeInputs = new TimeInput[] { tiProAStartTime1, tiProAStartTime2, tiProAStartTime3, tiProAStartTime4,
+                                                  tiProBStartTime1, tiProBStartTime2, tiProBStartTime3, tiProBStartTime4,
+                                                  tiProCStartTime1, tiProCStartTime2, tiProCStartTime3, tiProCStartTime4 };
+            foreach (TimeInput ti in m_startTimeInputs)
+                ti.PropertyChanged += startTime_PropertyChanged;
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            base.OnSourceInitialized(e);
+            m_devicePresent = UsbComm.Win32Usb.IsDevicePresent;
+            HwndSource.FromHwnd(new WindowInteropHelper(this).Handle).AddHook(WndProc);
+        }
+
+        /// <summary>
+        /// Settings first, then the licence agreement until it is accepted, then the default
+        /// site or, without one, the startup dialog.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Directory.CreateDirectory(Globals.ApplicationDirectory);
+            Preferences.Current.LoadSettings();
+            if (!Preferences.Current.LicenseAgreement)
+            {
+                new LicenseAgreement { Owner = this }.ShowDialog();
+                // Declining closes this window from the agreement's own Closing handler.
+                if (!Preferences.Current.LicenseAgreement)
+                    return;
+            }
+
+            string fileName = Preferences.Current.DefaultFileName;
+            try
+            {
+                if (File.Exists(fileName) && Globals.CurrentSite.LoadSite(fileName))
+                {
+                    ShowLoadedSite();
+                    return;
+                }
+            }
+            catch
+            {
+                // A malformed file leaves a partly loaded site; start from a new one.
+            }
+            Globals.CurrentSite = new Site();
+            if (new InitialStartupDialog { Owner = this }.ShowDialog() != true)
+                Close();
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!IsSiteModified)
+                return;
+            switch (ValnetraMessage.ShowYesNoCancelQuestion("The site \"" + Globals.CurrentSite.Name + "\" has changed. Do you want to save it?"))
+            {
+                case MessageBoxResult.Yes:
+                    e.Cancel = !Globals.CurrentSite.SaveSite();
+                    break;
+                case MessageBoxResult.No:
+                    break;
+                default:
+                    e.Cancel = true;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Raises DeviceConnected or DeviceDisconnected when a device change alters whether the
+        /// controller is present.
+        /// </summary>
+        private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg == WM_DEVICECHANGE && UsbComm.Win32Usb.IsDevicePresent != m_devicePresent)
+            {
+                m_devicePresent = !m_devicePresent;
+                this.CallAnimation(m_devicePresent ? AnimationTypes.USBOn : AnimationTypes.USBOff);
+                EventHandler handler = m_devicePresent ? DeviceConnected : DeviceDisconnected;
+                if (handler != null)
+                    handler(this, EventArgs.Empty);
+            }
+            return IntPtr.Zero;
+        }
+        #endregion
+
+        #region Site
+        /// <summary>
+        /// Gives the new site NewNumberOfZones zones, numbered and stationed from 1, with program
+        /// A starting at the site's advisor start time.
+        /// </summary>
+        public void CreateDefaultSite()
+        {
+            Site site = Globals.CurrentSite;
+            for (int number = 1; number <= NewNumberOfZones; number++)
+                site.AddZone("Zone " + number, number);
+            foreach (Zone zone in site.ZoneList)
+                zone.Station = (byte)zone.Index;
+
+            DateTime today = DateTime.Now;
+            site.ProgramList[0].StartTimes[0] = new DateTime(today.Year, today.Month, today.Day, site.AdvisorStartTime / 60 % 24, site.AdvisorStartTime % 60, 0);
+            setCalendarDays();
+            showPrograms();
+            setZone();
+        }
+
+        /// <summary>
+        /// Fills the window from the site just loaded into Globals.CurrentSite.
+        /// </summary>
+        public void ShowLoadedSite()
+        {
+            //Add all of the buttons for the current site to the window.
+            Globals.MainWindow.AddZoneButtons();
+
+
+            //Update the year and stuff. 
+            Globals.MainWindow.setCalendarDays();
+            
+            Globals.MainWindow.tbZipCode.Text = Globals.CurrentSite.LocationName;
+            Globals.MainWindow.tbAvgTemp.Text = Globals.CurrentSite.Temperature.ToString();
+            Globals.MainWindow.setWeatherBoxes();
+
+            Globals.MainWindow.tbWeatherInformation.Text = string.Format("The weather information has not been updated since: {0}", Globals.CurrentSite.LastUpdate);//tell the user when it was last updated, or to please update it. 
+            Globals.MainWindow.setZone();
+
+            showPrograms();
+
+
+            //now for the restrictions
+            Globals.MainWindow.previousRestriction = (int)Globals.CurrentSite.Restrictions.ScheduleType;
+            Globals.MainWindow.cbRestrictions.SelectedIndex = -1;
+            Globals.MainWindow.cbRestrictions.SelectedIndex = getRestrictionIndex((ScheduleTypes)Globals.MainWindow.previousRestriction);
+
+            switch ((int)Globals.CurrentSite.Restrictions.ScheduleType)
+            {
+                case (int)ScheduleTypes.WateringDays:
+                    Globals.MainWindow.cbRestrictions.SelectedIndex = 1;
+                    Globals.MainWindow.setRestrictionCalDays();
+                    break;
+                case (int)ScheduleTypes.IntervalDays:
+                    Globals.MainWindow.cbRestrictions.SelectedIndex = 0;
+                    break;
+                case (int)ScheduleTypes.OddDays:
+                    Globals.MainWindow.cbRestrictions.SelectedIndex = 2;
+                    break;
+                case (int)ScheduleTypes.EvenDays:
+                    Globals.MainWindow.cbRestrictions.SelectedIndex = 3;
+                    break;
+                default:
+                    Globals.MainWindow.cbRestrictions.SelectedIndex = 0;
+                    break;
+            }
+            toggleSendButton(Globals.CurrentSite.UsbPod == "Moisture Sensor");
+            IsSiteModified = false;
+        }
+
+        int getRestrictionIndex(ScheduleTypes restriction)
+        {
+            int index = 0;
+            switch (restriction)
+            {
+                case ScheduleTypes.WateringDays:
+                    index = 1;
+                    break;
+                case ScheduleTypes.IntervalDays:
+                    index = 0;
+                    break;
+                case ScheduleTypes.Off:
+                    index = 0;
+                    break;
+                case ScheduleTypes.OddDays:
+                    index = 2;
+                    break;
+                case ScheduleTypes.EvenDays:
+                    index = 1;
+                    break;
+                default:
+                    index = 0;
+                    break;
+            }
+            return index;
+        }
+
+        /// <summary>
+        /// One tile per zone of the site, then blank tiles up to the maximum zone count.
+        /// </summary>
+        public void AddZoneButtons()
+        {
+            gridZones.Children.Clear();
+            for (int i = 0; i < Globals.MaximumZone; i++)
+                gridZones.Children.Add(i < Globals.CurrentSite.ZoneList.Count ? ZoneGridFactory.CreateZoneGrid(i, Globals.CurrentSite.ZoneList[i]) : ZoneGridFactory.CreateBlankGrid(i));
+        }
+
+        /// <summary>
+        /// Points the selections at the site's first program and zone and redraws the calendar.
+        /// </summary>
+        public void setCalendarDays()
+        {
+            Globals.SelectedProgram = Globals.CurrentSite.ProgramList.FirstOrDefault();
+            Globals.SelectedZone = Globals.CurrentSite.ZoneList.FirstOrDefault();
+            m_cal.showZoneRectangles();
+        }
+
+        /// <summary>
+        /// A moisture sensor is sent no schedule, so it has no Send button.
+        /// </summary>
+        public void toggleSendButton(bool isMoistureSensor)
+        {
+            btnSendSchedule.Visibility = isMoistureSensor ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void btnSendSchedule_Click(object sender, RoutedEventArgs e)
+        {
+            if (Preferences.Current.AutoSaveWhenSend && !Globals.CurrentSite.SaveSite())
+                return;
+            // The transfer itself belongs to the controller's USB library.
+            if (!UsbComm.Win32Usb.IsDevicePresent)
+                ValnetraMessage.ShowInformation(string.Format("Please connect the {0} to your USB port to send the schedule.", Globals.CurrentSite.UsbPod));
+        }
+        #endregion
+
+        #region Zone
+        public static void SetSelectedZone(Zone zone)
+        {
+            Globals.SelectedZone = zone;
+            Globals.MainWindow.setZone();
+        }
+
+        /// <summary>
+        /// Shows the selected zone: its five combos bound to it, its seasonal adjust and its
+        /// program run times.
+        /// </summary>
+        public void setZone()
+        {
+            Zone zone = Globals.SelectedZone;
+            if (zone == null)
+                return;
+            bool modified = IsSiteModified;
+            BindingTools.AddDataBinding("Exposure", zone, Selector.SelectedIndexProperty, cbExposure, EnumIntConverter.Converter);
+            BindingTools.AddDataBinding("Sprinkler", zone, Selector.SelectedIndexProperty, cbSprinkler, EnumIntConverter.Converter);
+            BindingTools.AddDataBinding("Plant", zone, Selector.SelectedIndexProperty, cbPlant, EnumIntConverter.Converter);
+            BindingTools.AddDataBinding("Slope", zone, Selector.SelectedIndexProperty, cbSlope, EnumIntConverter.Converter);
+            BindingTools.AddDataBinding("Soil", zone, Selector.SelectedIndexProperty, cbSoil, EnumIntConverter.Converter);
+            sZoneSeasonalAdjust.Value = zone.SeasonAdjust;
+            tbZoneSeasonAdjust.Text = zone.SeasonAdjust.ToString();
+            TextBox[] runtimeBoxes = { tbProARunTime, tbProBRunTime, tbProCRunTime };
+            for (int i = 0; i < m_runtimes.Length; i++)
+            {
+                m_runtimes[i] = zone.Runtimes[i] * zone.SeasonAdjust / 100;
+                runtimeBoxes[i].Text = m_runtimes[i].ToString();
+            }
+            IsSiteModified = modified;
+        }
+
+        private void setRuntime(int program, int value, TextBox runtimeBox)
+        {
+            if (value > m_runtimes[program])
+            {
+                Globals.SelectedProgram = Globals.CurrentSite.ProgramList[program];
+                int max = new OverlapHandler().MaxRuntimeWithoutOverlap(new ScheduledEvent(Globals.SelectedZone.Index, program, 0, 0));
+                // A raise never lowers the run time, even where other zones already fill the gap.
+                value = Math.Min(value, Math.Max(max, m_runtimes[program]));
+            }
+            m_runtimes[program] = Math.Max(value, 0);
+            runtimeBox.Text = m_runtimes[program].ToString();
+        }
+
+        public static string getExposureImage(int exposure) { return getImage("Exposure", typeof(ExposureTypes), exposure); }
+        public static string getPlantImage(int plant) { return getImage("Plant", typeof(PlantTypes), plant); }
+        public static string getSoilImage(int soil) { return getImage("Soil", typeof(SoilTypes), soil); }
+        public static string getSprinklerImage(int sprinkler) { return getImage("Sprinkler", typeof(SprinklerTypes), sprinkler); }
+        public static string getSlopeImage(int slope) { return getImage("Slope", typeof(SlopeTypes), slope); }
+
+        /// <summary>
+        /// The image file for a zone value, named after the combo entry at that index; a value
+        /// that was never set has the blank image.
+        /// </summary>
+        private static string getImage(string kind, Type enumType, int value)
+        {
+            string[] names = Enum.GetNames(enumType);
+            return value >= 0 && value < names.Length ? kind + names[value] + ".png" : "Blank.png";
+        }
+        #endregion
+
+        #region Programs
+        /// <summary>
+        /// Shows every program's schedule type, interval and enabled start times.
+        /// </summary>
+        private void showPrograms()
+        {
+            m_showingPrograms = true;
+            foreach (TimeInput ti in m_startTimeInputs)
+                ti.Enabled = false;
+            UsbLoggingTools logTool = new UsbLoggingTools();
+            foreach (Program prog in Globals.CurrentSite.ProgramList)
+            {
+                Globals.MainWindow.setProgramFrequency(prog.Index, (int)prog.ScheduleType);
+                Globals.MainWindow.setInterval(prog.Index);
+                for (int time = 0; time < Globals.MaximumStartTime; time++)
+                {
+                    if (prog.IsStartTimeEnabled[time])
+                        Globals.MainWindow.setStartTimes(prog.Index, time, prog.StartTimes[time].Hour, prog.StartTimes[time].Minute);
+                }
+            }
+            m_showingPrograms = false;
+        }
+
+        public void setStartTimes(int program, int slot, int hour, int minute)
+        {
+            bool showing = m_showingPrograms;
+            m_showingPrograms = true;
+            TimeInput ti = m_startTimeInputs[program * Globals.MaximumStartTime + slot];
+            ti.Hour = hour;
+            ti.Minute = minute;
+            ti.Enabled = true;
+            m_showingPrograms = showing;
+        }
+
+        /// <summary>
+        /// Selects the program's schedule type and shows its days for Watering Days.
+        /// </summary>
+        public void setProgramFrequency(int program, int scheduleType)
+        {
+            bool showing = m_showingPrograms;
+            m_showingPrograms = true;
+            new ComboBox[] { cbProAFrequency, cbProBFrequency, cbProCFrequency }[program].SelectedIndex = scheduleType;
+            Panel days = new Panel[] { spProADays, spProBDays, spProCDays }[program];
+            days.Visibility = scheduleType == (int)ScheduleTypes.WateringDays ? Visibility.Visible : Visibility.Collapsed;
+            foreach (CheckBox cb in days.Children)
+                cb.IsChecked = (Globals.CurrentSite.ProgramList[program].ScheduleDays & (ScheduledDays)cb.Tag) != 0;
+            m_showingPrograms = showing;
+        }
+
+        public void setInterval(int program)
+        {
+            bool showing = m_showingPrograms;
+            m_showingPrograms = true;
+            new TextBox[] { tbProAInterval, tbProBInterval, tbProCInterval }[program].Text = Globals.CurrentSite.ProgramList[program].IntervalDays.ToString();
+            m_showingPrograms = showing;
+        }
+
+        /// <summary>
+        /// Redraws the calendar after a program edit and marks the site modified.
+        /// </summary>
+        private void programEdited()
+        {
+            m_cal.showZoneRectangles();
+            IsSiteModified = true;
+        }
+
+        /// <summary>
+        /// Writes a start time edit back to its program. An enabled start time that would overlap
+        /// the program's other enabled start times moves to the nearest free time.
+        /// </summary>
+        private void startTime_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (m_showingPrograms)
+                return;
+            try
+            {
+                TimeInput ti = (TimeInput)sender;
+                Program prog = Globals.CurrentSite.ProgramList[ti.Program];
+                DateTime today = DateTime.Now;
+                prog.IsStartTimeEnabled[ti.Index] = ti.Enabled;
+                prog.StartTimes[ti.Index] = new DateTime(today.Year, today.Month, today.Day, ti.Hour, ti.Minute, 0);
+                if (ti.Enabled)
+                {
+                    Globals.SelectedProgram = prog;
+                    bool scheduleIsFull;
+                    DateTime available = new OverlapHandler().GetAvailableStartTime(new ScheduledEvent(0, prog.Index, ti.Index, 0), Direction.Down, out scheduleIsFull);
+                    if (scheduleIsFull)
+                        ValnetraMessage.ShowError("The schedule of this program is full; no start time is free of overlaps.");
+                    else if (available != prog.StartTimes[ti.Index])
+                    {
+                        prog.StartTimes[ti.Index] = available;
+                        setStartTimes(prog.Index, ti.Index, available.Hour, available.Minute);
+                    }
+                }
+                programEdited();
+            }
+            catch { ;/* ignore */ }
+        }
+
+        private void cbProgramFrequency_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox cb = (ComboBox)sender;
+            if (m_showingPrograms || cb.SelectedIndex == -1)
+                return;
+            int program = int.Parse((string)cb.Tag);
+            Globals.CurrentSite.ProgramList[program].ScheduleType = (ScheduleTypes)cb.SelectedIndex;
+            setProgramFrequency(program, cb.SelectedIndex);
+            programEdited();
+        }
+
+        private void tbProgramInterval_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            TextBox tb = (TextBox)sender;
+            int days;
+            if (m_showingPrograms || !int.TryParse(tb.Text, out days) || days < 1 || days > Globals.MaximumIntervalDay)
+                return;
+            Globals.CurrentSite.ProgramList[int.Parse((string)tb.Tag)].IntervalDays = days;
+            programEdited();
+        }
+
+        private void cbProgramDay_Click(object sender, RoutedEventArgs e)
+        {
+            CheckBox cb = (CheckBox)sender;
+            Program prog = Globals.CurrentSite.ProgramList[int.Parse((string)((FrameworkElement)cb.Parent).Tag)];
+            if (cb.IsChecked == true)
+                prog.AddScheduleDay((ScheduledDays)cb.Tag);
+            else
+                prog.RemoveScheduleDay((ScheduledDays)cb.Tag);
+            programEdited();
+        }
+        #endregion
+
+        #region Weather and Advisor
+        private void btnGetForecast_Click(object sender, RoutedEventArgs e)
+        {
+            ShowErrorMessage = true;
+            pbForecastProgress.Visibility = Visibility.Visible;
+            WeatherRetriever weather = new WeatherRetriever();
+            weather.MultipleLocationsFound += weather_MultipleLocationsFound;
+            weather.WeatherLoadedAsync += weather_WeatherLoadedAsync;
+            // Runs after weather_WeatherLoadedAsync has stored the site's latitude and longitude.
+            weather.WeatherLoadedAsync += weather_GetElevation;
+            weather.WeatherLoadFailed += weather_WeatherLoadFailed;
+            weather.GetWeatherAsync(tbZipCode.Text);
+        }
+
+        /// <summary>
+        /// Fetches the site's altitude for its new location; a failure keeps the old altitude.
+        /// </summary>
+        private void weather_GetElevation(object sender, WeatherCompletedAsyncEventArgs e)
+        {
+            GetElevation elevation = new GetElevation();
+            elevation.GetElevationCompleted += (s, args) => Globals.CurrentSite.Altitude = args.Elevation;
+            elevation.GetElevationAsync(Globals.CurrentSite.Longitude, Globals.CurrentSite.Latitude);
+        }
+
+        /// <summary>
+        /// Shows the site's temperature, humidity and wind; a value that was never set selects
+        /// nothing.
+        /// </summary>
+        public void setWeatherBoxes()
+        {
+            Site site = Globals.CurrentSite;
+            if (site.Temperature < 212)
+                tbAvgTemp.Text = site.Temperature.ToString();
+            // The bands of the humidity and wind entries, High first.
+            cbHumidity.SelectedIndex = site.Humidity > 60 ? 0 : site.Humidity >= 30 ? 1 : site.Humidity >= 0 ? 2 : -1;
+            cbWind.SelectedIndex = site.Wind > 10 ? 0 : site.Wind > 5 ? 1 : site.Wind > 1 ? 2 : site.Wind >= 0 ? 3 : -1;
+        }
+
+        private void btnRunAdvisor_Click(object sender, RoutedEventArgs e)
+        {
+            RunAdvisorCalculation();
+        }
+
+        /// <summary>
+        /// Suggests each zone's run time, cycles, soak time and interval from the site's weather
+        /// and the zone's settings, and uses the run time in every program that uses the advisor.
+        /// </summary>
+        public void RunAdvisorCalculation()
+        {
+            if (!IsValuesAllValid())
+                return;
+            Site site = Globals.CurrentSite;
+            InputTranslate translate = new InputTranslate();
+            StringBuilder sb = new StringBuilder();
+            foreach (Zone zone in site.ZoneList)
+            {
+                try
+                {
+                    ZoneData data = new ZoneData
+                    {
+                        Month = DateTime.Now.Month,
+                        Day = DateTime.Now.Day,
+                        Latitude = site.Latitude,
+                        Altitude = site.Altitude,
+                        MaxTemperature = translate.FahrenheitToCelcius(site.Temperature),
+                        MinTemperature = translate.FahrenheitToCelcius(site.Temperature),
+                        Humidity = translate.GetHumidity(site.Humidity),
+                        Wind = translate.GetWind(site.Wind),
+                        SensorHeight = 2,
+                        Exposure = translate.GetExposure(zone.Exposure),
+                        PlantType = (int)zone.Plant,
+                        SoilType = (int)zone.Soil,
+                        Slope = translate.GetSlope(zone.Slope),
+                        SprinklerType = (int)zone.Sprinkler,
+                        PercentAdjust = zone.SeasonAdjust
+                    };
+                    RunTimeReturnValue result = site.UsbPod == "Time Pod" ? new RunTime().CalculateRunTime_Interval(data) : new RunTime().CalculateRunTime_Interval(data, true);
+                    zone.SuggestedRunTime = result.SuggestedRunTime;
+                    zone.SuggestedNumberOfCycles = result.SuggestedCycles;
+                    zone.SuggestedSoakTime = result.SuggestedSoakTime;
+                    zone.SuggestedInterval = result.AllowableDepletionDays;
+                    foreach (Program prog in site.ProgramList)
+                        if (prog.UseAdvisor)
+                            zone.Runtimes[prog.Index] = result.SuggestedRunTime;
+                    sb.AppendLine(string.Format("{0}: {1} min, {2} cycle(s), soak {3} min, every {4} day(s)", zone.Name, result.SuggestedRunTime, result.SuggestedCycles, result.SuggestedSoakTime, result.AllowableDepletionDays));
+                }
+                catch (Exception)
+                {
+                    sb.AppendLine(zone.Name + ": please complete zone information.");
+                }
+            }
+            tbAdvisorOutput.Text = sb.ToString();
+            setZone();
+            m_cal.showZoneRectangles();
+            IsSiteModified = true;
+        }
+
+        public void displayETSchedule()
+        {
+            m_cal.zoomETSchedule();
+        }
+        #endregion
+
+        #region Calendar Restrictions
+        /// <summary>
+        /// Checks the day's box and shows its image when its bit is set, clears both otherwise.
+        /// </summary>
+        public void setRestrictionDays(int day, int maskedBit)
+        {
+            CheckBox[] boxes = { cbRestrictionSun, cbRestrictionMon, cbRestrictionTue, cbRestrictionWed, cbRestrictionThu, cbRestrictionFri, cbRestrictionSat };
+            Image[] images = { imgRestrictionSun, imgRestrictionMon, imgRestrictionTue, imgRestrictionWed, imgRestrictionThu, imgRestrictionFri, imgRestrictionSat };
+            boxes[day].IsChecked = maskedBit != 0;
+            images[day].Visibility = maskedBit != 0 ? Visibility.Visible : Visibility.Hidden;
+        }
+        #endregion
+
+        #region Menu
+        private void menuSave_Click(object sender, RoutedEventArgs e)
+        {
+            Globals.CurrentSite.SaveSite();
+        }
+
+        private void menuSaveAs_Click(object sender, RoutedEventArgs e)
+        {
+            Globals.CurrentSite.SaveSite(null);
+        }
+
+        private void menuPrintPreview_Click(object sender, RoutedEventArgs e)
+        {
+            m_printManager.ShowPrintPreview();
+        }
+
+        private void menuPageSetup_Click(object sender, RoutedEventArgs e)
+        {
+            m_printManager.ShowPageSetupDialog();
+        }
+
+        private void menuExit_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void menuPreferences_Click(object sender, RoutedEventArgs e)
+        {
+            new UserPreferences { Owner = this }.ShowDialog();
+        }
+
+        private void menuFirmwareUpdate_Click(object sender, RoutedEventArgs e)
+        {
+            // The controller's firmware version is not known here; SoftwareUpdate reads none as 0.0.
+            new SoftwareUpdate(null).UpdateAvailable();
+        }
+
+        private void menuAbout_Click(object sender, RoutedEventArgs e)
+        {
+            new AboutDialog { Owner = this }.ShowDialog();
+        }
+
+        private void menuUserGuide_Click(object sender, RoutedEventArgs e)
+        {
+            Process.Start(Globals.CurrentSite.UsbPod == "Smart Pod" ? Globals.UserGuideSmart_URL : Globals.UserGuideTime_URL);
+        }
+
+        /// <summary>
+        /// Opens the address in the menu item's Tag.
+        /// </summary>
+        private void menuLink_Click(object sender, RoutedEventArgs e)
+        {
+            Process.Start((string)((MenuItem)sender).Tag);
+        }
+        #endregion
+
         #region Settings Tab, Seasonal Adjust,  Proack Runtime
         private void sZoneSeasonalAdjust_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -289,7 +944,7 @@ namespace Welnedor
             {
                 switch (e.FailureReason)
                 {
-                    case WeatherLoadFailureReason.NoNetworkConnectivity:
+                    case WeatherLoadFailureReason.NotConnectedToInternet:
                         // The flag is cleared after the first message, so later failures stay
                         // silent until ShowErrorMessage is set true again.
                         ShowErrorMessage = false;
@@ -562,7 +1217,7 @@ namespace Welnedor
         {
             //Ignore initial
             if(cbRestrictions.SelectedIndex!=-1)
-                Globals.CurrentSite.Restrictions.ScheduleType = setExclusionType(cbRestrictions.SelectedIndex);
+                Globals.CurrentSite.Restrictions.ScheduleType = NewSiteDialog.setExclusionType(cbRestrictions.SelectedIndex);
 
             // Only index 1 shows the per-day controls and resyncs them from ScheduleDays. Every
             // other index hides the checkboxes, labels and day images.

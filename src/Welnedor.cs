@@ -12,6 +12,7 @@ namespace Welnedor
     /// </summary>
     public enum ZoneSlope
     {
+        NotSpecified = -1,
         HIGH = 0,
         MEDIUM = 1,
         LOW = 2,
@@ -19,10 +20,11 @@ namespace Welnedor
     };
 
     /// <summary>
-    /// Explicit values zero to two; any persisted number outside this range has no named member.
+    /// Explicit values zero to two, and NotSpecified -1; any other persisted number has no named member.
     /// </summary>
     public enum ZoneSoil
     {
+        NotSpecified = -1,
         SAND = 0,
         LOAM = 1,
         CLAY = 2
@@ -30,6 +32,7 @@ namespace Welnedor
 
     public enum ZoneSprinkler
     {
+        NotSpecified = -1,
         SINGLE_STREAM_ROTOR = 0,
         MULTIPLE_STREAM_ROTOR = 1,
         FIXED_SPRAY = 2,

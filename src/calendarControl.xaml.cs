@@ -44,6 +44,7 @@ namespace Welnedor
             // BASESLOTHEIGHT tall and covers zoomTimeInterval minutes. Example: 60 gives 31.476,
             // 30 gives 62.952, 10 gives 188.856 and 5 gives 377.712.
             slotHeight = BASESLOTHEIGHT/((double)zoomTimeInterval / BASETIMEINTERVAL);  // convert from per 60 minutes to the normalized value
+            DrawTimeIntervalGrid();
             Globals.SelectedZoneChanged += SelectedZoneChanged;
         }
         // Collects the start time inputs of programs A to C from MainWindow, in order:

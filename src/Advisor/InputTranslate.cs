@@ -14,21 +14,22 @@ namespace Welnedor.Advisor
 
         public double GetExposure(ZoneExposure exposure)
         {
+            // The value is the sunshine fraction of the solar radiation, so full sun is the largest.
             // An exposure value outside the four cases throws, unlike GetSlope, which falls back.
             double Exposure = 0;
             switch (exposure)
             {
                 case ZoneExposure.FULL_SUN:
-                    Exposure = 0.25;
+                    Exposure = 0.40;
                     break;
                 case ZoneExposure.PARTIAL_SUN:
-                    Exposure = 0.30;
-                    break;
-                case ZoneExposure.PARTIAL_SHADE:
                     Exposure = 0.35;
                     break;
+                case ZoneExposure.PARTIAL_SHADE:
+                    Exposure = 0.30;
+                    break;
                 case ZoneExposure.FULL_SHADE:
-                    Exposure = 0.40;
+                    Exposure = 0.25;
                     break;
                 default:
                     throw new Exception("The value \"" + exposure.ToString() + "\" is unaccounted for.");

@@ -216,7 +216,7 @@ namespace Welnedor.Dialogs
         /// The index order must match the cbDayExclusion items: No Exclusions, Watering Days, Odd,
         /// Even. Any other index maps to Off.
         /// </summary>
-        private ScheduleTypes setExclusionType(int index)
+        internal static ScheduleTypes setExclusionType(int index)
         {
             ScheduleTypes timePeriod;
             switch (index)

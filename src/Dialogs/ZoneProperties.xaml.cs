@@ -10,6 +10,7 @@ using System.Windows.Documents;
 
 using Welnedor.DataStructures;
 using Welnedor.Tools;
+using BindingConverters = Welnedor.Tools.BindingConverters;
 
 
 namespace Welnedor.Dialogs

@@ -15,8 +15,8 @@ namespace Welnedor.Dialogs
                 InitializeComponent();
                 Tools.WindowTools.ApplyDefaultDialogTheme(this);
 
-                lblVersion.Content = Globals.Welnedor_Version;
-                lblWelnedorPatents.Content = Globals.Welnedor_Patents;
+                lblVersion.Content = Globals.Ecxtra_Version;
+                lblWelnedorPatents.Content = Globals.Ecxtra_Patents;
 
             }
             catch

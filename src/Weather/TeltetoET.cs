@@ -16,8 +16,8 @@ namespace Welnedor.Weather
     class TeltetoET
     {
         public int maximumET;
-        WELNEDORMessageDialog waitMessage;
-        WELNEDORMessageDialog errorMessage;
+        ECXTRAMessageDialog waitMessage;
+        ECXTRAMessageDialog errorMessage;
 
         /// <summary>
         /// Must run on the UI thread, because it creates dialogs and reads the main window's text
@@ -25,7 +25,7 @@ namespace Welnedor.Weather
         /// </summary>
         public void getMaxET()
         {
-            waitMessage = new WELNEDORMessageDialog(MessageType.Information, "Retrieving ET information", "Please wait while the software retrieves your weather information.");
+            waitMessage = new ECXTRAMessageDialog(MessageType.Information, "Retrieving ET information", "Please wait while the software retrieves your weather information.");
             waitMessage.Show();
             using (TeltetoWebservice server = new TeltetoWebservice())
             {
@@ -49,27 +49,27 @@ namespace Welnedor.Weather
                     try
                     {
 
-                        server.WelnedorCompleted += new WelnedorCompletedEventHandler(server_WelnedorCompleted);
+                        server.EcxtraCompleted += new EcxtraCompletedEventHandler(server_WelnedorCompleted);
                         // Columns 0, 3 and 4 are passed in that order; the completion handler
                         // closes the wait dialog.
-                        server.WelnedorAsync(zipCodeList[0][0], zipCodeList[0][3], zipCodeList[0][4]);
+                        server.EcxtraAsync(zipCodeList[0][0], zipCodeList[0][3], zipCodeList[0][4]);
 
                     }
                     catch (Exception e)
                     {
                         // This dialog is created but never shown, and the wait dialog stays open.
-                        errorMessage = new WELNEDORMessageDialog(MessageType.Error, "Cannot retrieve information", e.ToString());
+                        errorMessage = new ECXTRAMessageDialog(MessageType.Error, "Cannot retrieve information", e.ToString());
                     }
                 }
                 else
                 {
                     waitMessage.Close();
-                    errorMessage = new WELNEDORMessageDialog(MessageType.Error, "Zip code not found", "The zip code enter was not found. Please verify that it is correct.");
+                    errorMessage = new ECXTRAMessageDialog(MessageType.Error, "Zip code not found", "The zip code enter was not found. Please verify that it is correct.");
                     errorMessage.Show();
                 }
             }
         }
-        void server_WelnedorCompleted(object sender, WelnedorCompletedEventArgs e)
+        void server_WelnedorCompleted(object sender, EcxtraCompletedEventArgs e)
         {
             
             waitMessage.Close();
