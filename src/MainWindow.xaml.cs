@@ -596,6 +596,8 @@ namespace Welnedor
                     sb.AppendLine(zone.Name + ": please complete zone information.");
                 }
             }
+            if (site.Restrictions.ScheduleType == ScheduleTypes.WateringDays)
+                sb.AppendLine("Watering days: " + showRestrictionDays());
             tbAdvisorOutput.Text = sb.ToString();
             setZone();
             m_cal.showZoneRectangles();
