@@ -283,13 +283,13 @@ namespace Welnedor
         }
 
         /// <summary>
-        /// Points the selections at the site's first program and zone and redraws the calendar.
+        /// Points the selections at the site's first program and zone; setting the zone raises
+        /// SelectedZoneChanged on every set, which redraws the calendar.
         /// </summary>
         public void setCalendarDays()
         {
             Globals.SelectedProgram = Globals.CurrentSite.ProgramList.FirstOrDefault();
             Globals.SelectedZone = Globals.CurrentSite.ZoneList.FirstOrDefault();
-            m_cal.showZoneRectangles();
         }
 
         /// <summary>
