@@ -8,8 +8,7 @@
 //     three ET harmonics (amplitude, angle), three temperature harmonics (amplitude, angle), the mean
 //     temperature and the largest daily ET of the year in minutes of watering at 1 in/h (inches x 60),
 //     the unit RunTime.CalculateRunTime_Interval reads: MaxET x Kc / precipitation rate = minutes.
-//     A harmonic k reads
-//     y(day) = mean + Amp * cos(k * 2 pi day / daysInYear - Ang), angle in radians.
+//     A harmonic k reads y(day) = mean + Amp * cos(k * 2 pi day / daysInYear - Ang), angle in radians.
 // The model: FAO-56 extraterrestrial radiation (eq. 21) and Hargreaves ET0 (eq. 52); mean temperature
 // 27 - 40 sin²(lat) °C swinging 0.35 °C per degree of latitude over the year (coldest about day 15 in
 // the north); a daily range of 8 + 0.1 |lat| °C; humidity from the dew point taken as the daily minimum
