@@ -34,7 +34,6 @@ namespace Welnedor
         private bool m_devicePresent;
         private bool ShowErrorMessage;
         private TimeInput[] m_startTimeInputs;
-        private int[] m_runtimes = new int[3];
         private SchedulePrintManager m_printManager = new SchedulePrintManager();
         private const int WM_DEVICECHANGE = 0x0219;
 
@@ -54,9 +53,9 @@ namespace Welnedor
         /// Program run times of the selected zone, as shown. A raised value stops where the
         /// program would run into its next start time.
         /// </summary>
-        public int ProARuntime { get { return m_runtimes[0]; } set { setRuntime(0, value, tbProARunTime); } }
-        public int ProBRuntime { get { return m_runtimes[1]; } set { setRuntime(1, value, tbProBRunTime); } }
-        public int ProCRuntime { get { return m_runtimes[2]; } set { setRuntime(2, value, tbProCRunTime); } }
+        public int ProARuntime { get { return int.Parse(tbProARunTime.Text); } set { setRuntime(0, value, tbProARunTime); } }
+        public int ProBRuntime { get { return int.Parse(tbProBRunTime.Text); } set { setRuntime(1, value, tbProBRunTime); } }
+        public int ProCRuntime { get { return int.Parse(tbProCRunTime.Text); } set { setRuntime(2, value, tbProCRunTime); } }
 
         /// <summary>
         /// Raised when the controller is plugged in or removed.
@@ -263,7 +262,7 @@ namespace Welnedor
                     index = 2;
                     break;
                 case ScheduleTypes.EvenDays:
-                    index = 1;
+                    index = 3;
                     break;
                 default:
                     index = 0;
@@ -335,25 +334,27 @@ namespace Welnedor
             sZoneSeasonalAdjust.Value = zone.SeasonAdjust;
             tbZoneSeasonAdjust.Text = zone.SeasonAdjust.ToString();
             TextBox[] runtimeBoxes = { tbProARunTime, tbProBRunTime, tbProCRunTime };
-            for (int i = 0; i < m_runtimes.Length; i++)
-            {
-                m_runtimes[i] = zone.Runtimes[i] * zone.SeasonAdjust / 100;
-                runtimeBoxes[i].Text = m_runtimes[i].ToString();
-            }
+            for (int i = 0; i < runtimeBoxes.Length; i++)
+                runtimeBoxes[i].Text = (zone.Runtimes[i] * zone.SeasonAdjust / 100).ToString();
             IsSiteModified = modified;
         }
 
         private void setRuntime(int program, int value, TextBox runtimeBox)
         {
-            if (value > m_runtimes[program])
+            int shown = int.Parse(runtimeBox.Text);
+            if (value > shown)
             {
                 Globals.SelectedProgram = Globals.CurrentSite.ProgramList[program];
                 int max = new OverlapHandler().MaxRuntimeWithoutOverlap(new ScheduledEvent(Globals.SelectedZone.Index, program, 0, 0));
                 // A raise never lowers the run time, even where other zones already fill the gap.
-                value = Math.Min(value, Math.Max(max, m_runtimes[program]));
+                value = Math.Min(value, Math.Max(max, shown));
             }
-            m_runtimes[program] = Math.Max(value, 0);
-            runtimeBox.Text = m_runtimes[program].ToString();
+            runtimeBox.Text = Math.Max(value, 0).ToString();
+            // The zone belongs to the program while it runs in it.
+            if (value > 0)
+                Globals.CurrentSite.ProgramList[program].SusbscribeZone(Globals.SelectedZone.Index);
+            else
+                Globals.CurrentSite.ProgramList[program].UnsubscribeZone(Globals.SelectedZone.Index);
         }
 
         public static string getExposureImage(int exposure) { return getImage("Exposure", typeof(ExposureTypes), exposure); }
@@ -579,7 +580,7 @@ namespace Welnedor
                         SoilType = (int)zone.Soil,
                         Slope = translate.GetSlope(zone.Slope),
                         SprinklerType = (int)zone.Sprinkler,
-                        PercentAdjust = zone.SeasonAdjust
+                        PercentAdjust = 100
                     };
                     RunTimeReturnValue result = site.UsbPod == "Time Pod" ? new RunTime().CalculateRunTime_Interval(data) : new RunTime().CalculateRunTime_Interval(data, true);
                     zone.SuggestedRunTime = result.SuggestedRunTime;
@@ -1045,7 +1046,7 @@ namespace Welnedor
                 if ((int)sbTemperatureScroll.Value > int.Parse(tbAvgTemp.Text))
                 {
                     tbAvgTemp.Text = (int.Parse(tbAvgTemp.Text) - 1).ToString();
-                    Globals.CurrentSite.Temperature = (int.Parse(tbAvgTemp.Text)) - 2;
+                    Globals.CurrentSite.Temperature = int.Parse(tbAvgTemp.Text);
                 }
                 else if ((int)sbTemperatureScroll.Value != int.Parse(tbAvgTemp.Text))
                 {

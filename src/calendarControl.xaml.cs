@@ -510,9 +510,10 @@ namespace Welnedor
         }
         public void zoomETSchedule()
         {
-            // This jumps straight to 10 minutes without changing either zoom button's enabled
-            // state.
+            // This jumps straight to 10 minutes, where both zoom buttons are enabled.
             zoomTimeInterval = 10;
+            btnZoomIn.IsEnabled = true;
+            btnZoomOut.IsEnabled = true;
             DrawTimeIntervalGrid();
             showZoneRectangles();
             ScrollToView();

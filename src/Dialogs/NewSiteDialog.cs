@@ -62,6 +62,8 @@ namespace Welnedor.Dialogs
             // Initialize the time picker
             tbDefaultHr.Text = (Preferences.Current.DefaultStartTime / 60).ToString("00");
             tbDefaultMin.Text = (Preferences.Current.DefaultStartTime % 60).ToString("00");
+            tbDefaultHr.TextChanged += tbDefaultHr_TextChanged;
+            tbDefaultMin.TextChanged += tbDefaultMin_TextChanged;
             tbDefaultHr.GotFocus += new RoutedEventHandler(tbDefaultHr_GotFocus);
             tbDefaultMin.GotFocus += new RoutedEventHandler(tbDefaultMin_GotFocus);
             lblZones.ToolTip = "A zone or station is a group of sprinklers controller by a single valve. Enter the number of zones to be included in the watering program.";
