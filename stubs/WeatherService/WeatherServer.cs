@@ -14,6 +14,11 @@
 // the north); a daily range of 8 + 0.1 |lat| °C; humidity from the dew point taken as the daily minimum
 // (FAO-56 eq. 48); wind around FAO-56's 2 m/s, stronger in spring. The day is the site's solar day
 // (UTC shifted by longitude / 15 hours). Anything else gets a SOAP fault.
+// It stands in as well for the USGS elevation service that GetElevation calls: a GET of
+// .../getElevation?X_Value=longitude&Y_Value=latitude answers <double>meters</double>, the elevation
+// of the nearest point of elevations.csv (latitude, longitude, meters, city: the cities of
+// src/Resources/zipcode.csv), in whole meters, which GetElevation parses alike in any culture.
+// Without both numbers it answers HTTP 500, as an .asmx GET does for a missing parameter.
 using System;
 using System.Globalization;
 using System.IO;
@@ -32,9 +37,10 @@ namespace WeatherService
         readonly HttpListener listener = new HttpListener();
         Thread thread;
 
-        public WeatherServer(string prefix)
+        public WeatherServer(params string[] prefixes)
         {
-            listener.Prefixes.Add(prefix);
+            foreach (string prefix in prefixes)
+                listener.Prefixes.Add(prefix);
         }
 
         public void Start()
@@ -102,6 +108,30 @@ namespace WeatherService
             values[14] = tMean;
             values[15] = maxEt * 60;
             return values;
+        }
+
+        /// <summary>
+        /// The elevation in meters of the point of elevations.csv nearest to the site.
+        /// </summary>
+        public static double Elevation(double latitude, double longitude)
+        {
+            double nearest = double.MaxValue, elevation = 0;
+            using (StreamReader reader = new StreamReader(typeof(WeatherServer).Assembly.GetManifestResourceStream("WeatherService.elevations.csv")))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    string[] row = line.Split(',');
+                    double dLat = double.Parse(row[0], CultureInfo.InvariantCulture) - latitude;
+                    double dLon = double.Parse(row[1], CultureInfo.InvariantCulture) - longitude;
+                    if (dLat * dLat + dLon * dLon < nearest)
+                    {
+                        nearest = dLat * dLat + dLon * dLon;
+                        elevation = double.Parse(row[2], CultureInfo.InvariantCulture);
+                    }
+                }
+            }
+            return elevation;
         }
 
         // Amplitude and angle of harmonics 1-3 of a yearly series (index 1..n), written from values[at].
@@ -182,6 +212,11 @@ namespace WeatherService
 
         void Serve(HttpListenerContext context)
         {
+            if (context.Request.Url.AbsolutePath.EndsWith("/getElevation", StringComparison.OrdinalIgnoreCase))
+            {
+                ServeElevation(context);
+                return;
+            }
             byte[] body;
             try
             {
@@ -229,6 +264,29 @@ namespace WeatherService
                 context.Response.StatusCode = 500;
             }
             context.Response.ContentType = "text/xml; charset=utf-8";
+            context.Response.ContentLength64 = body.Length;
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }
+
+        void ServeElevation(HttpListenerContext context)
+        {
+            double longitude, latitude;
+            string text;
+            if (double.TryParse(context.Request.QueryString["X_Value"], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) && Math.Abs(longitude) <= 180 &&
+                double.TryParse(context.Request.QueryString["Y_Value"], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) && Math.Abs(latitude) <= 90)
+            {
+                text = "<?xml version=\"1.0\" encoding=\"utf-8\"?><double>" + Format(Elevation(latitude, longitude)) + "</double>";
+                context.Response.StatusCode = 200;
+                context.Response.ContentType = "text/xml; charset=utf-8";
+            }
+            else
+            {
+                text = "X_Value and Y_Value must be a longitude and a latitude in degrees.";
+                context.Response.StatusCode = 500;
+                context.Response.ContentType = "text/plain; charset=utf-8";
+            }
+            byte[] body = Encoding.UTF8.GetBytes(text);
             context.Response.ContentLength64 = body.Length;
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
