@@ -54,11 +54,11 @@ namespace Welnedor
 			get { return selectedProgram; }
 			set
 			{
-				// Unlike SelectedZone, this setter never raises SelectedProgramChanged, and
-				// OnSelectedProgramChanged is never called.
+				// Raised only when another program is set.
 				if ( selectedProgram != value)
 				{
 					selectedProgram = value;
+					OnSelectedProgramChanged(new SelectedProgramChangedEventArgs(selectedProgram));
 				}
 			}
 		}

@@ -40,9 +40,9 @@ namespace Welnedor.Dialogs
             progressBar1.Visibility = Visibility.Hidden;
         }
 
-        public readonly string fileLocation = "http://www.vendor.example/Firmware/FirmwareUpdaterGUI.exe";
-        public readonly string addFile1Location = "http://www.vendor.example/Firmware/UsbComm.dll";
-        public readonly string addFile2Location = "http://www.vendor.example/Firmware/Utility.dll";
+        public readonly string fileLocation = "https://www.vendor.example/Firmware/FirmwareUpdaterGUI.exe";
+        public readonly string addFile1Location = "https://www.vendor.example/Firmware/UsbComm.dll";
+        public readonly string addFile2Location = "https://www.vendor.example/Firmware/Utility.dll";
 
 
         public UpdateSoftware(string version, bool needUpdate, bool manualUpdate)
@@ -175,6 +175,15 @@ namespace Welnedor.Dialogs
         }
         private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                ValnetraMessage.ShowError(string.Format("Failed trying to download the new update.{0}{0}{1}", System.Environment.NewLine, e.Error != null ? e.Error.Message : "The download was cancelled."));
+                additionalFiles = 0;
+                progressBar1.Visibility = Visibility.Hidden;
+                btnCancel.Visibility = Visibility.Visible;
+                btnUpdate.Visibility = Visibility.Visible;
+                return;
+            }
             //initial file downloaded, do the rest
             if (downloadFiles && (additionalFiles < 2))
             {

@@ -54,9 +54,8 @@ namespace Welnedor.Tools
         }
 
         /// <summary>
-        /// Compares only major and minor numbers, so "1.10" is newer than "1.9". Input with more
-        /// than two parts overflows the arrays, and the GUI version must have at least as many
-        /// parts as the web version.
+        /// Compares only major and minor numbers, so "1.10" is newer than "1.9". Further parts are
+        /// ignored, and a missing part counts as 0.
         /// </summary>
         private static bool compareVersions(string webVersion, string guiVersion)
         {
@@ -70,10 +69,10 @@ namespace Welnedor.Tools
             stringW = webVersion.Split('.');
             guiVersionArray = guiVersion.Split('.');
 
-            for (int i = 0; i < stringW.Length; i++)
+            for (int i = 0; i < intW.Length; i++)
             {
-                intW[i] = int.Parse(stringW[i]);
-                intG[i] = int.Parse(guiVersionArray[i]);
+                intW[i] = i < stringW.Length ? int.Parse(stringW[i]) : 0;
+                intG[i] = i < guiVersionArray.Length ? int.Parse(guiVersionArray[i]) : 0;
 
             }
 
@@ -113,10 +112,12 @@ namespace Welnedor.Tools
                         int versionIndex = 0;
 
                         versionIndex = webMetaData.IndexOf("updtver=");
-                        // Takes exactly five characters after "updtver=", for example "12.34". If
-                        // the marker is missing, IndexOf returns -1 and reading starts at
-                        // character 7.
-                        version = webMetaData.Substring(versionIndex + 8, 5);
+                        if (versionIndex < 0)
+                            throw new FormatException("The page holds no firmware version.");
+                        // Takes the digits and dots after "updtver=", for example "12.34".
+                        versionIndex += 8;
+                        while (versionIndex < webMetaData.Length && (char.IsDigit(webMetaData[versionIndex]) || webMetaData[versionIndex] == '.'))
+                            version += webMetaData[versionIndex++];
 
                         update = compareVersions(version, firmwareVersion);
 
