@@ -124,6 +124,7 @@ namespace Welnedor
             PropertyInfo[] properties = GetType().GetProperties();
             
             // create the text of the settings file
+            lock (m_fileLock)
             using (XmlWriter writer = XmlWriter.Create(PreferencesPath))
             {
                 // Every public property with a setter becomes one child element named after the
@@ -203,6 +204,7 @@ namespace Welnedor
             string element = null;
             string value = null;
 
+            lock (m_fileLock)
             using (XmlReader reader = XmlReader.Create(PreferencesPath))
             {
                 // These two reads skip the XML declaration and the root element. The loop below
@@ -361,36 +363,40 @@ namespace Welnedor
         /// <param name="dictionary"></param>
         private void SetDictionaryValues<TKey, TValue>(string storageString, ref Dictionary<TKey, TValue> dictionary)
         {
+            Dictionary<TKey, TValue> loaded;
+
             if (typeof(TKey) == typeof(string))
             {
                 // String keys keep the same case-insensitive comparer as the field's default.
-                dictionary = new Dictionary<TKey, TValue>(StringComparer.OrdinalIgnoreCase as IEqualityComparer<TKey>);
+                loaded = new Dictionary<TKey, TValue>(StringComparer.OrdinalIgnoreCase as IEqualityComparer<TKey>);
             }
             else
             {
-                dictionary = new Dictionary<TKey, TValue>();
+                loaded = new Dictionary<TKey, TValue>();
             }
 
-            // The empty entry after the trailing separator is removed. An empty string gives an
-            // empty dictionary.
-            string[] items = storageString.Split(new char[] { DictionaryStorageSeparator }, StringSplitOptions.RemoveEmptyEntries);
+            // Empty keys and values are kept; only the last entry, after the trailing separator,
+            // is not an item. An empty string gives an empty dictionary.
+            string[] items = storageString.Split(new char[] { DictionaryStorageSeparator });
 
-            if (items.Length % 2 != 0)
+            if ((items.Length - 1) % 2 != 0)
             {
                 // An odd count means a key or value contained the separator. This exception is
-                // swallowed by SetProperty, and the dictionary is left empty because it was
-                // already replaced.
+                // swallowed by SetProperty, and the dictionary keeps its current value because
+                // it is replaced only after every item has been read.
                 throw new Exception("The split string array does not have an even number of items. Something went wrong in the saving process!!");
             }
 
-            for (int i = 0; i < items.Length; i += 2)
+            for (int i = 0; i < items.Length - 1; i += 2)
             {
                 TKey key = (TKey)Convert.ChangeType(items[i], typeof(TKey));
                 TValue value = (TValue)Convert.ChangeType(items[i + 1], typeof(TValue));
 
                 // The indexer is used, so a repeated key keeps its last value.
-                dictionary[key] = value;
+                loaded[key] = value;
             }
+
+            dictionary = loaded;
         }
 
         /// <summary>
@@ -437,5 +443,8 @@ namespace Welnedor
         /// Created on first use of the class. Settings are not loaded until LoadSettings is called.
         /// </summary>
         private static readonly Preferences m_current = new Preferences();
+
+        // Held while the settings file is open for writing or reading.
+        private readonly object m_fileLock = new object();
     }
 }

@@ -48,6 +48,7 @@ namespace Welnedor.DataStructures
 			// it is saved and loaded along with the rest.
 			var properties = GetType().GetProperties();
 
+			lock(m_fileLock)
 			using(var writer = XmlWriter.Create(PreferencesPath))
 			{
 				writer.WriteStartDocument();
@@ -108,6 +109,7 @@ namespace Welnedor.DataStructures
 			string name = null;
 			string value = null;
 
+			lock(m_fileLock)
 			using(var reader = XmlReader.Create(PreferencesPath))
 			{
 				// The two reads step past the XML declaration and onto the root element. This
@@ -230,33 +232,37 @@ namespace Welnedor.DataStructures
 
 		private void SetDictionaryValues<TKey, TValue>(String storageString, ref Dictionary<TKey, TValue> dictionary)
 		{
+			Dictionary<TKey, TValue> loaded;
 			if(typeof(TKey) == typeof(string))
 			{
 				// String keys are rebuilt with a case-insensitive comparer, to match the field's
 				// initial dictionary.
-				dictionary = new Dictionary<TKey, TValue>(StringComparer.OrdinalIgnoreCase as IEqualityComparer<TKey>);
+				loaded = new Dictionary<TKey, TValue>(StringComparer.OrdinalIgnoreCase as IEqualityComparer<TKey>);
 			}
 			else
 			{
-				dictionary = new Dictionary<TKey, TValue>();
+				loaded = new Dictionary<TKey, TValue>();
 			}
 
-			// The trailing '|' would produce an empty last entry, and that entry is dropped here.
-			// "a|b|c|d|" gives four items.
-			string[] keyValuePairs = storageString.Split(new[] { DictionaryStorageSeparator }, StringSplitOptions.RemoveEmptyEntries);
+			// The trailing '|' produces an empty last entry, which is not an item; empty keys and
+			// values are kept. "a|b|c|d|" gives four items and "a||" gives two.
+			string[] keyValuePairs = storageString.Split(new[] { DictionaryStorageSeparator });
 
-			if( (keyValuePairs.Length % 2) != 0)
+			if( ((keyValuePairs.Length - 1) % 2) != 0)
 			{
 				throw new Exception("The split string array does not have an even number of items. Something went wrong in the saving process!!");
 			}
 
-			for (int i = 0; i < keyValuePairs.Length; i += 2)
+			for (int i = 0; i < keyValuePairs.Length - 1; i += 2)
 			{
 				var key = (TKey)Convert.ChangeType(keyValuePairs[i], typeof(TKey));
 				var value = (TValue)Convert.ChangeType(keyValuePairs[i + 1], typeof(TValue));
 
-				dictionary[key] = value;
+				loaded[key] = value;
 			}
+
+			// Replaced only now, so a value that fails above leaves the current dictionary as it was.
+			dictionary = loaded;
 		}
 
 		private string GetDictionaryStorageString<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
@@ -289,6 +295,9 @@ namespace Welnedor.DataStructures
 		private string m_defaultFileName = string.Empty;
 		private bool m_promptForDefaultSite = true;
 		private int m_defaultStartTime = 360;
+
+		// Held while the settings file is open for writing or reading.
+		private readonly object m_fileLock = new object();
 		#endregion
 
 		#region Public Static Properties

@@ -193,9 +193,11 @@ namespace Welnedor.DataStructures
 
 		/// <summary>
 		/// Copies a program into slot pIndex. Every zone in the current site must already have a
-		/// Runtimes entry for both indices. Seasonal adjust and the advisor flag are not copied.
+		/// Runtimes entry for both indices. Seasonal adjust and the advisor flag are not copied;
+		/// they keep a new program's defaults.
 		/// </summary>
 		public Program(Program prog, int pIndex)
+			: this(pIndex)
 		{
 			index = pIndex;
 

@@ -481,11 +481,6 @@ namespace Welnedor.DataStructures
             storageStrings.Add(Zone.StorageStringPlural);
             storageStrings.Add(Restriction.StorageString);
 
-            // The lists are cleared before the path is checked. On a rejected or missing file,
-            // this site is left with no zones and no programs and returns false.
-            ProgramList.Clear();
-            ZoneList.Clear();
-
             if (!fileName.Contains("\\"))
                 fileName = fileName.Insert(0, Globals.ApplicationDirectory);
 
@@ -510,6 +505,11 @@ namespace Welnedor.DataStructures
             // file name is not updated in that case.
             using (XmlReader reader = XmlReader.Create(fileName, xmlSettings))
             {
+                // The lists are cleared only once the file is open, so a rejected, missing or
+                // unreadable file leaves this site's zones and programs as they were.
+                ProgramList.Clear();
+                ZoneList.Clear();
+
                 // Unknown nodes are skipped one at a time. Each known element hands the reader to
                 // a loader, which returns positioned on the next known name or at end of file, so
                 // the loop continues without an extra read.
