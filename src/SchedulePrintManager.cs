@@ -16,6 +16,8 @@ namespace Welnedor
         PrintDocument PrintingDocument;
         PageSetupDialog PageSetup;
         PrintPreviewDialog PrintingPreview;
+        // How many lines of the printout the pages so far have printed.
+        int PrintedLineCount;
 
         public SchedulePrintManager()
         {
@@ -243,12 +245,15 @@ namespace Welnedor
                 }
             }
 
-            // Lines are stacked from the top margin downward. Each line advances by its measured
-            // height, so a line that wraps pushes the following lines down.
+            // Lines are stacked from the top margin downward, starting with the first line no
+            // earlier page printed. Each line advances by its measured height, so a line that
+            // wraps pushes the following lines down.
             float yPos = e.MarginBounds.Top;
-            System.Drawing.Font PrintFont = new System.Drawing.Font(new FontFamily("Courier New"), 10, System.Drawing.FontStyle.Regular);
+            bool PageFull = false;
+            FontFamily PrintFontFamily = new FontFamily("Courier New");
+            System.Drawing.Font PrintFont = new System.Drawing.Font(PrintFontFamily, 10, System.Drawing.FontStyle.Regular);
 
-            PrintedOutput.ForEach(delegate(String Line)
+            PrintedOutput.Skip(PrintedLineCount).ToList().ForEach(delegate(String Line)
             {
                 System.Drawing.StringFormat SF = new System.Drawing.StringFormat(StringFormat.GenericTypographic);
 
@@ -260,13 +265,23 @@ namespace Welnedor
                 // Measuring uses the same width and format as drawing, so the advance matches the
                 // space the drawn text takes up.
                 System.Drawing.SizeF s = e.Graphics.MeasureString(Line, PrintFont, new System.Drawing.SizeF(e.MarginBounds.Size.Width, (float)e.MarginBounds.Size.Height), SF);
-                e.Graphics.DrawString(Line, PrintFont, System.Drawing.Brushes.Black, new RectangleF(e.MarginBounds.Left, yPos, e.MarginBounds.Size.Width, (float)e.MarginBounds.Size.Height), SF);
+                // A line that would cross the bottom margin goes, with every line after it, to the
+                // next page.
+                PageFull = PageFull || (yPos > e.MarginBounds.Top && yPos + s.Height > e.MarginBounds.Bottom);
+                if (!PageFull)
+                {
+                    e.Graphics.DrawString(Line, PrintFont, System.Drawing.Brushes.Black, new RectangleF(e.MarginBounds.Left, yPos, e.MarginBounds.Size.Width, (float)e.MarginBounds.Size.Height), SF);
+                    PrintedLineCount++;
+                }
+                SF.Dispose();
 
                 yPos += s.Height;
             });
+            PrintFont.Dispose();
+            PrintFontFamily.Dispose();
 
-            // Everything is drawn in one PrintPage call, so the document is always one page.
-            e.HasMorePages = false;
+            // Another page is requested while lines remain to be printed.
+            e.HasMorePages = PrintedLineCount < PrintedOutput.Count;
         }
 
         private void PrintingDocument_BeginPrint(object sender, System.Drawing.Printing.PrintEventArgs e)
@@ -274,6 +289,7 @@ namespace Welnedor
             // The name is set at the start of each print job, so it reflects whichever site is
             // current at that moment.
             PrintingDocument.DocumentName = Globals.CurrentSite.Name;
+            PrintedLineCount = 0;
         }
 
     }

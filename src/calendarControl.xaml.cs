@@ -217,6 +217,8 @@ namespace Welnedor
 
             Program tempSelectedProgram;
             Program tSP = Globals.SelectedProgram;
+            // One list gathers the events of every program.
+            List<ScheduledEvent> se = new List<ScheduledEvent>();
 
             foreach (Program p in Globals.CurrentSite.ProgramList)
             {                
@@ -224,7 +226,6 @@ namespace Welnedor
                 // at the end. Anything reading it during this loop sees the program being drawn.
                 Globals.SelectedProgram = p;
                 tempSelectedProgram = Globals.SelectedProgram;
-                List<ScheduledEvent> se = new List<ScheduledEvent>();
 
                 TextBlock txt = new TextBlock();
                 txt.Text = "1";
@@ -489,9 +490,9 @@ namespace Welnedor
                                     #endregion // SetupRectangleButtons
                                 }
 
-                                // Assigned on every start-time pass, so once the loops finish the
-                                // site holds the list built for the last program that had a
-                                // subscribed zone.
+                                // Assigned on every start-time pass; the list is shared by all
+                                // programs, so once the loops finish the site holds the events of
+                                // every program that had a subscribed zone.
                                 Globals.CurrentSite.ScheduledEvents = se;
                             }
 
@@ -533,7 +534,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Sunday.Children.Count; i++)
+                for (int i = Sunday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Sunday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -547,7 +548,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Monday.Children.Count; i++)
+                for (int i = Monday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Monday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -561,7 +562,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Tuesday.Children.Count; i++)
+                for (int i = Tuesday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Tuesday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -575,7 +576,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Wednesday.Children.Count; i++)
+                for (int i = Wednesday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Wednesday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -589,7 +590,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Thursday.Children.Count; i++)
+                for (int i = Thursday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Thursday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -603,7 +604,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Friday.Children.Count; i++)
+                for (int i = Friday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Friday.Children[i] as Button;
                     if (rect != currentRectangleButton)
@@ -617,7 +618,7 @@ namespace Welnedor
             }
             else if (CurrentlySelectedTimeSlot != null)
             {
-                for (int i = 0; i < Saturday.Children.Count; i++)
+                for (int i = Saturday.Children.Count - 1; i >= 0; i--)
                 {
                     Button rect = Saturday.Children[i] as Button;
                     if (rect != currentRectangleButton)

@@ -63,12 +63,12 @@ namespace Welnedor.Controls {
 			}
 
 
-			// Clamping the end pulls the start back by the full run. If MaxDuration exceeds 1439,
-			// the start goes negative.
+			// Clamping the end pulls the start back by the full run, but never before midnight: a
+			// run longer than 1439 minutes starts at 00:00.
 			if (endTimeAvailable > 1439)
 			{
 				endTimeAvailable = 1439;	//move the start time to 23:59:00...
-				startTimeAvailable = endTimeAvailable - MaxDuration;
+				startTimeAvailable = Math.Max(endTimeAvailable - MaxDuration, StartBound);
 				direction = Direction.Up;
 				directionSet = true;
 			}
@@ -125,7 +125,7 @@ namespace Welnedor.Controls {
 						if (endTimeAvailable > 1439)
 						{
 							endTimeAvailable = 1439;
-							startTimeAvailable = endTimeAvailable - MaxDuration;
+							startTimeAvailable = Math.Max(endTimeAvailable - MaxDuration, StartBound);
 							direction = Direction.Up;
 						}
 					}
@@ -189,7 +189,7 @@ namespace Welnedor.Controls {
 				if (endTimeAvailable > 1439)
 				{
 					endTimeAvailable = 1439;
-					startTimeAvailable = endTimeAvailable - MaxDuration;
+					startTimeAvailable = Math.Max(endTimeAvailable - MaxDuration, StartBound);
 					direction = Direction.Up;
 					++iterations;
 				}
@@ -197,11 +197,18 @@ namespace Welnedor.Controls {
                 
 
 				// Also moves away from other scheduled events for the same zone. Their times are
-				// read from the selected program's start slots, using that program's run length.
+				// read from the start slots of each event's own program, using that program's run
+				// length.
 				foreach (ScheduledEvent e in Globals.CurrentSite.ScheduledEvents)
 				{
-					int onTimeScheduled = Globals.SelectedProgram.StartTimes[e.StartTimeIndex].Hour * 60 + Globals.SelectedProgram.StartTimes[e.StartTimeIndex].Minute;
-					int offTimeScheduled = onTimeScheduled + MaxDuration;
+					Program eventProgram = Globals.CurrentSite.ProgramList[e.ProgramIndex];
+					int onTimeScheduled = eventProgram.StartTimes[e.StartTimeIndex].Hour * 60 + eventProgram.StartTimes[e.StartTimeIndex].Minute;
+					int offTimeScheduled = onTimeScheduled;
+					foreach (Zone zoneCounter in Globals.CurrentSite.ZoneList)
+					{
+						if (eventProgram.SubscribedZoneList.Contains(zoneCounter.Index))
+							offTimeScheduled += zoneCounter.Runtimes[eventProgram.Index];
+					}
 					if (e.ZoneIndex == SelectedEvent.ZoneIndex && e != SelectedEvent)
 					{
 						start = Math.Max(startTimeAvailable, onTimeScheduled);
@@ -229,7 +236,7 @@ namespace Welnedor.Controls {
 							if (endTimeAvailable > 1439)
 							{
 								endTimeAvailable = 1439;
-								startTimeAvailable = endTimeAvailable - MaxDuration;
+								startTimeAvailable = Math.Max(endTimeAvailable - MaxDuration, StartBound);
 								direction = Direction.Up;
 								++iterations;
 							}

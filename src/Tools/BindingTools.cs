@@ -65,12 +65,24 @@ namespace Welnedor.Tools
 
         /// <summary>
         /// Entries are removed on Unload so the static map does not keep removed elements alive.
+        /// An element that loads again gets its entry back, with the device state of that moment.
         /// </summary>
         static void boundElement_Unloaded(object sender, RoutedEventArgs e)
         {
             FrameworkElement element = sender as FrameworkElement;
-            if (element != null)
-            { boundElements.Remove(element); }
+            BoundElementInfo info;
+            if (element != null && boundElements.TryGetValue(element, out info))
+            {
+                boundElements.Remove(element);
+                RoutedEventHandler reloaded = null;
+                reloaded = delegate
+                {
+                    element.Loaded -= reloaded;
+                    if (!boundElements.ContainsKey(element))
+                    { BindPropertyToUsbConnection(element, info.Property, info.ValueOnConnect, info.ValueOnDisconnect); }
+                };
+                element.Loaded += reloaded;
+            }
         }
 
         private static void TeltevoGlobals_MainWindowInitialized(object sender, EventArgs e)

@@ -71,8 +71,10 @@ namespace Welnedor.Tools
             Storyboard s = mainWindow.FindResource(animation.ToString()) as Storyboard;
             if (s != null)
             {
-                // Restarting with a zero repeat duration replaces the running clock with one that
-                // ends immediately, which halts a looping animation.
+                // Restarting a copy with a zero repeat duration replaces the running clock with one
+                // that ends immediately, which halts a looping animation; the shared resource keeps
+                // its own repeat behavior for the next CallAnimation.
+                s = s.Clone();
                 s.RepeatBehavior = new RepeatBehavior(TimeSpan.Zero);
                 s.Begin(mainWindow);
             }

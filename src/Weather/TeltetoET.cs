@@ -57,8 +57,9 @@ namespace Welnedor.Weather
                     }
                     catch (Exception e)
                     {
-                        // This dialog is created but never shown, and the wait dialog stays open.
+                        waitMessage.Close();
                         errorMessage = new ECXTRAMessageDialog(MessageType.Error, "Cannot retrieve information", e.ToString());
+                        errorMessage.Show();
                     }
                 }
                 else
@@ -171,8 +172,7 @@ namespace Welnedor.Weather
 
 
         /// <summary>
-        /// Returns at most one row: the first line whose first column contains the given text as a
-        /// substring, so a short input can match a longer code.
+        /// Returns at most one row: the first line whose first column is exactly the given code.
         /// </summary>
         public List<string[]> parseCSV(string zip)
         {
@@ -192,7 +192,7 @@ namespace Welnedor.Weather
                     // columns.
                     csvLine = line.Split(',');
                     // Add the id and name to the List
-                    if (csvLine[0].IndexOf(zip) != -1)
+                    if (csvLine[0] == zip)
                     {
                         postelZonelist.Add(csvLine);
                         break;

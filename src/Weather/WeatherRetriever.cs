@@ -188,8 +188,8 @@ namespace Welnedor.Weather
             Dictionary<string, string> possibleLocations = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
             try
             {
-                // The search text is appended as is, without URL encoding.
-                string searchURL = "http://xoap.weather.com/search/search?where=" + location;
+                // The search text is URL encoded, so spaces, '&', '#' and '=' stay part of it.
+                string searchURL = "http://xoap.weather.com/search/search?where=" + Uri.EscapeDataString(location);
 
                 XmlDocument xmlResponse = new XmlDocument();
                 using (XmlReader reader = XmlReader.Create(searchURL, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
