@@ -139,6 +139,12 @@ namespace Welnedor.Dialogs
                 cbFri.Visibility = Visibility.Hidden;
                 cbSat.Visibility = Visibility.Hidden;
                 imgNoWateringSun.Visibility = Visibility.Hidden;
+                imgNoWateringMon.Visibility = Visibility.Hidden;
+                imgNoWateringTue.Visibility = Visibility.Hidden;
+                imgNoWateringWed.Visibility = Visibility.Hidden;
+                imgNoWateringThu.Visibility = Visibility.Hidden;
+                imgNoWateringFri.Visibility = Visibility.Hidden;
+                imgNoWateringSat.Visibility = Visibility.Hidden;
             }
         }
 
@@ -154,12 +160,10 @@ namespace Welnedor.Dialogs
                 string[] files = Directory.GetFiles(Globals.ApplicationDirectory);
                 foreach (string path in files)
                 {
-                    string fileName = System.IO.Path.GetFileName(path);
-                    // The last four characters of each file name are dropped as the extension
-                    // before comparing, so "Home.xml" matches a site named "Home". A file name
-                    // shorter than four characters makes Remove throw, and the empty catch below
-                    // then leaves the dialog open with nothing applied.
-                    if (fileName.Remove(fileName.Length - 4) == txtSiteName.Text)
+                    string fileName = System.IO.Path.GetFileNameWithoutExtension(path);
+                    // The extension is dropped before comparing, so "Home.xml" matches a site named
+                    // "Home". File names ignore case, so "home" would overwrite it and matches too.
+                    if (string.Equals(fileName, txtSiteName.Text, StringComparison.OrdinalIgnoreCase))
                     {
                         ValnetraMessage.ShowError("Site name already exist. Please choose a differnt name");
                         return;
@@ -193,11 +197,11 @@ namespace Welnedor.Dialogs
                 Globals.CurrentSite.LocationName = txtZipCode.Text;
                 // Index 0 is "Yes" in cbMVPump, so only that entry sets MVPump to true.
                 Globals.CurrentSite.MVPump = cbMVPump.SelectedIndex == 0 ? true : false;
-                // The start time is stored as minutes after midnight. For example, "06" and "30"
-                // give 6 * 60 + 30 = 390.
-                Globals.CurrentSite.AdvisorStartTime = (int.Parse(tbDefaultHr.Text) * 60) + int.Parse(tbDefaultMin.Text);
+                // The start time is stored as minutes after midnight, with hour 12 counted as 0 as
+                // the hour handler does. For example, "06" and "30" give 6 * 60 + 30 = 390.
+                Globals.CurrentSite.AdvisorStartTime = (int.Parse(tbDefaultHr.Text) % 12 * 60) + int.Parse(tbDefaultMin.Text);
                 // The same value becomes the new default, so the next dialog opens with this time.
-                Preferences.Current.DefaultStartTime = (int.Parse(tbDefaultHr.Text) * 60) + int.Parse(tbDefaultMin.Text);
+                Preferences.Current.DefaultStartTime = (int.Parse(tbDefaultHr.Text) % 12 * 60) + int.Parse(tbDefaultMin.Text);
                 Globals.CurrentSite.Restrictions.ScheduleType = setExclusionType(cbDayExclusion.SelectedIndex);
                 // The main window's restriction combo must be set before the check below, which
                 // reads its SelectedIndex rather than this dialog's.
@@ -211,7 +215,10 @@ namespace Welnedor.Dialogs
                 Globals.MainWindow.toggleSendButton(rbMoistureSensor.IsChecked.Value);
                 DialogResult = true;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                ValnetraMessage.ShowError("Failed creating the site." + Environment.NewLine + Environment.NewLine + ex.Message);
+            }
         }
 
         /// <summary>

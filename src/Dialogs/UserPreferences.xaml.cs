@@ -16,12 +16,15 @@ namespace Welnedor.Dialogs
     /// </summary>
     public partial class UserPreferences : Window
     {
-        #region Fields (4) 
+        #region Fields (5) 
 
         private int prevDefaultHr;
         private int prevDefaultMin;
         private int NewDefaultStart;
         private string prevUSB;
+        // The site's pod when the dialog opened; the radio buttons change the site at once, so
+        // Cancel puts this back.
+        private string siteUsbPod = Globals.CurrentSite.UsbPod;
 
         #endregion Fields 
 
@@ -146,7 +149,7 @@ namespace Welnedor.Dialogs
                     return;
                 }
 
-            if (String.Equals(tbDefaultFile.Text, Preferences.PreferencesPath, StringComparison.Ordinal))
+            if (String.Equals(tbDefaultFile.Text, Preferences.PreferencesPath, StringComparison.OrdinalIgnoreCase))
             {
                 ValnetraMessage.ShowError("You cannot set the settings file to be the default site.");
                 return;
@@ -201,9 +204,8 @@ namespace Welnedor.Dialogs
             // if we have a result.
             if (result == true)
             {
-                // The ordinal comparison is case-sensitive, so the same path typed with different
-                // casing passes this check.
-                if (String.Equals(dlg.FileName, Preferences.PreferencesPath, StringComparison.Ordinal))
+                // File paths ignore case, so the comparison does too.
+                if (String.Equals(dlg.FileName, Preferences.PreferencesPath, StringComparison.OrdinalIgnoreCase))
                 {
                     ValnetraMessage.ShowError("You cannot set the settings file to be the default site.");
                     return;
@@ -216,14 +218,17 @@ namespace Welnedor.Dialogs
 
         /// <summary>
         /// Cancelling reloads the stored settings, which discards edits that bindings or the browse
-        /// button already pushed into Preferences.Current.
+        /// button already pushed into Preferences.Current, and gives the site back its pod.
         /// </summary>
         private void UserPreferences_Closing(object sender, CancelEventArgs e)
         {
             if (DialogResult == true)
                 Preferences.Current.SaveSettingsAsync();
             else
+            {
                 Preferences.Current.LoadSettingsAsync();
+                Globals.CurrentSite.UsbPod = siteUsbPod;
+            }
         }
 
         private void tbDefaultHr_TextChanged(object sender, RoutedEventArgs e)
@@ -254,7 +259,8 @@ namespace Welnedor.Dialogs
             }
             else
             {
-                tbDefaultHr.Text = prevDefaultHr.ToString();
+                // Hour 0 is shown as "12", as when the dialog opens.
+                tbDefaultHr.Text = prevDefaultHr == 0 ? "12" : prevDefaultHr.ToString();
                 tbDefaultHr.SelectAll();
             }
 

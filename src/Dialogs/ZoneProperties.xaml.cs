@@ -52,6 +52,8 @@ namespace Welnedor.Dialogs
                 // Attach listens.
                 Globals.SelectedZoneChanged -= Globals_SelectedZoneChanged;
                 Globals.SelectedZoneChanged += Globals_SelectedZoneChanged;
+                // The event is static, so a closed dialog must stop listening.
+                Closed += delegate { Globals.SelectedZoneChanged -= Globals_SelectedZoneChanged; };
 
                 ComboBoxTools.SetEnumerationBased(cbExposure, typeof(MainWindow.ExposureTypes));
                 ComboBoxTools.SetEnumerationBased(cbSprinkler, typeof(MainWindow.SprinklerTypes));
@@ -111,7 +113,7 @@ namespace Welnedor.Dialogs
                 // Setup data binding for zone name in window.
                 BindingTools.AddDataBinding("Name", obj.Zone, TextBox.TextProperty, tbZoneName);
                 // Setup data binding for zone station in window.
-                BindingTools.AddDataBinding("Station", obj.Zone, TextBox.TextProperty, lblZoneStation);
+                BindingTools.AddDataBinding("Station", obj.Zone, Label.ContentProperty, lblZoneStation);
 
                 // Zones without a stored value get defaults; the sprinkler defaults to the third
                 // entry and the soil to the second.
@@ -165,9 +167,9 @@ namespace Welnedor.Dialogs
                     Globals.MainWindow.btnGetForecast.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Messaging.ValnetraMessage.ShowError("Failed setting up the zone." + Environment.NewLine + Environment.NewLine + ex.Message);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Welnedor.DataStructures;
@@ -25,6 +26,9 @@ namespace Welnedor.Dialogs
         {
             try
             {
+                // A failed load or an earlier failed attempt may have left the site partly filled;
+                // start from a new one.
+                Globals.CurrentSite = new Site();
                 NewSiteDialog newSiteDialog = new NewSiteDialog();
                 newSiteDialog.Owner = this;
 
@@ -38,8 +42,6 @@ namespace Welnedor.Dialogs
                     //Because this is a brand new site, it is the standard one. 
                     Globals.CurrentSite.Advisor = false;
 
-                    DialogResult = true;
-
                     //Add all of the buttons for the current site to the window.
                     Globals.MainWindow.AddZoneButtons();
 
@@ -50,6 +52,9 @@ namespace Welnedor.Dialogs
 
                     zp.ShowDialog();
 
+                    // Only a site that was fully created lets the main window continue.
+                    DialogResult = true;
+
                     if (Globals.CurrentSite.UsbPod == "Smart Pod")
                     {
                         Weather.TeltetoET telteto = new Weather.TeltetoET();
@@ -57,9 +62,9 @@ namespace Welnedor.Dialogs
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-               
+                ValnetraMessage.ShowError("Failed creating the site." + Environment.NewLine + Environment.NewLine + ex.Message);
             }
         }
 
@@ -81,9 +86,10 @@ namespace Welnedor.Dialogs
                     DialogResult = true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 //If there was a problem with the site load, break nicely.
+                ValnetraMessage.ShowError("Failed loading site." + Environment.NewLine + Environment.NewLine + ex.Message);
             }
         }
 
