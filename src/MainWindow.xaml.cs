@@ -914,10 +914,9 @@ namespace Welnedor
                 {
                     data = currentLine.Split(',');
 
-                    // This is a substring match on the first column and stops at the first
-                    // matching line. A partial zip therefore picks the first line that contains it
-                    // anywhere, not only an exact code.
-                    if (data[0].IndexOf(zip) != -1)
+                    // The first column must be the exact code; the search stops at the first
+                    // matching line.
+                    if (data[0] == zip)
                     {
                         mapOfZipCognitiveData.Add(data);
                         break;

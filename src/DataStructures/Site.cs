@@ -437,9 +437,9 @@ namespace Welnedor.DataStructures
                 if (!fileName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                     fileName += ".xml";
                 // Checked after the path is completed, so a bare name that resolves to the
-                // preferences file is also refused. The comparison is ordinal, so the check
-                // catches only an exact, case-matching path.
-                if (String.Equals(fileName, Preferences.PreferencesPath, StringComparison.Ordinal))
+                // preferences file is also refused. File paths ignore case, so the comparison
+                // does too.
+                if (String.Equals(fileName, Preferences.PreferencesPath, StringComparison.OrdinalIgnoreCase))
                 {
                     ValnetraMessage.ShowError("The current site cannot be saved to the settings file.");
                     return false;
@@ -486,7 +486,7 @@ namespace Welnedor.DataStructures
 
             if (!fileName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                 fileName += ".xml";
-            if (String.Equals(fileName, Preferences.PreferencesPath, StringComparison.Ordinal))
+            if (String.Equals(fileName, Preferences.PreferencesPath, StringComparison.OrdinalIgnoreCase))
             {
                 ValnetraMessage.ShowError("The settings file cannot be loaded as a site.");
                 return false;
