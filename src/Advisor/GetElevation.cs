@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Windows;
 using System.Windows.Threading;
@@ -72,9 +73,9 @@ namespace Welnedor.Advisor
             {
                 double[] coordinates = (double[])argument;
 
-                // The numbers are formatted with the current culture. With a comma decimal
-                // separator the query carries commas.
-                string sXmlArgs = "X_Value=" + coordinates[0] + "&Y_Value=" + coordinates[1] +
+                // The numbers are formatted with the invariant culture, so the query carries
+                // periods whatever the machine's decimal separator.
+                string sXmlArgs = "X_Value=" + coordinates[0].ToString(CultureInfo.InvariantCulture) + "&Y_Value=" + coordinates[1].ToString(CultureInfo.InvariantCulture) +
                 "&Elevation_Units=meters&Source_Layer=&Elevation_Only=true";
 
                 XmlDocument xDoc = new XmlDocument();
@@ -86,8 +87,8 @@ namespace Welnedor.Advisor
                     xDoc.Load(reader);
                 }
                 // The whole document text is parsed as the elevation value, so the reply must
-                // contain only the number. Parsing uses the current culture.
-                elevation = double.Parse(xDoc.InnerText);
+                // contain only the number. Parsing uses the invariant culture, as the service writes it.
+                elevation = double.Parse(xDoc.InnerText, CultureInfo.InvariantCulture);
             }
             catch (System.Net.WebException)
             {

@@ -143,6 +143,8 @@ namespace Welnedor.Advisor
 
             if (zone.PlantType == -1)
                 zone.PlantType = 0;
+            if (zone.SoilType == -1)
+                zone.SoilType = 0; // Sand
             
             PlantType = zone.PlantType;
 
@@ -459,7 +461,7 @@ namespace Welnedor.Advisor
             double stressCoefficient = evaporationStressCoef[PlantType, seasonType];
 
             // Upper limit in Kcb based on plant height
-            double correctedDynamicBasalCropCoefficient = BasalCropCoefficient + stressCoefficient + (0.04 * (zone.Wind - 2) - 0.004 * (zone.Humidity - 45)) *
+            double correctedDynamicBasalCropCoefficient = BasalCropCoefficient + stressCoefficient + (0.04 * (zone.Wind - 2) - 0.004 * (zone.Humidity * 100 - 45)) *
             Math.Pow(averagePlantHeight[PlantType] / 3, 0.3);
 
             double[] MulchEvaporationCoef = { 1, 1, 1, 0.4, 0.8, 0.8, 1, 1 };

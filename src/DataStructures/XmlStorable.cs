@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Xml;
 
@@ -31,12 +32,12 @@ namespace Welnedor.DataStructures
                     if (value == null)
                         text = String.Empty;
                     else if (pair.Value.PropertyType.IsEnum)
-                        text = ((int)value).ToString();
+                        text = ((int)value).ToString(CultureInfo.InvariantCulture);
                     else
-                        text = value.ToString();
+                        text = Convert.ToString(value, CultureInfo.InvariantCulture);
 
-                    // ToString uses the current culture, so a double written under one culture may
-                    // not parse back under another.
+                    // Numbers and dates are written in the invariant culture, so a file written under
+                    // one culture parses back under another.
                     writer.WriteValue(text);
                     writer.WriteEndElement();
                 }
@@ -45,8 +46,8 @@ namespace Welnedor.DataStructures
 
         /// <summary>
         /// Reads until end of file or any name in storageStrings, and leaves the reader on that
-        /// node for the caller. A property is set on each end element, and an empty element gets an
-        /// empty string value.
+        /// node for the caller. A property is set on each end element or self-closing element, and an
+        /// empty element gets an empty string value.
         /// </summary>
         public virtual void LoadFromXml(XmlReader reader, HashSet<string> storageStrings)
         {
@@ -66,6 +67,8 @@ namespace Welnedor.DataStructures
 
                     currentLeaf = reader.LocalName;
                     currentValue = String.Empty;
+                    if (reader.IsEmptyElement)
+                        SetProperty(currentLeaf, currentValue);
 
                     break;
 
@@ -98,11 +101,11 @@ namespace Welnedor.DataStructures
             {
                 // Enums are set from an integer. A value that does not convert, such as empty text
                 // for a number, throws out of the load.
-                property.SetValue(this, Convert.ChangeType(value, typeof(int)), null);
+                property.SetValue(this, Convert.ChangeType(value, typeof(int), CultureInfo.InvariantCulture), null);
             }
             else
             {
-                property.SetValue(this, Convert.ChangeType(value, property.PropertyType), null);
+                property.SetValue(this, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture), null);
             }
             return true;
         }

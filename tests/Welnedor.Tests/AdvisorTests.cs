@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Welnedor;
 using Welnedor.Advisor;
 using Xunit;
@@ -69,6 +70,24 @@ public class AdvisorTests
         var shade = Run(Zone(ZoneSoil.SAND, Flat, ZoneSprinkler.DRIP, ZoneExposure.FULL_SHADE));
 
         Assert.True(shade.SuggestedRunTime <= sun.SuggestedRunTime, $"shade {shade.SuggestedRunTime} min, sun {sun.SuggestedRunTime} min");
+    }
+
+    // InputTranslate gives humidity as a fraction, while FAO-56's upper limit on the crop coefficient
+    // takes it in percent. At FAO-56's reference climate, 45 % and 2 m/s, humidity and wind add nothing
+    // to that limit, so a freshly watered July lawn's soil evaporation is its table value, 0.05.
+    [Fact]
+    public void AtTheReferenceClimateHumidityAddsNothingToSoilEvaporation()
+    {
+        var zone = Zone(ZoneSoil.SAND, Flat, ZoneSprinkler.FIXED_SPRAY);
+        zone.Wind = 2;
+        var runTime = new RunTime();
+        runTime.CalculateRunTime_Interval(zone);
+        MethodInfo evaporation = typeof(RunTime).GetMethod("CalculateEvaporationCoefficient", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // Sand's capacity, no depletion yet, the lawn's July basal crop coefficient.
+        double coefficient = (double)evaporation.Invoke(runTime, new object[] { 0.08, 0.0, 0.80 });
+
+        Assert.Equal(0.05, coefficient, 3);
     }
 
     [Theory]
