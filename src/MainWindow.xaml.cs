@@ -3,6 +3,7 @@ namespace Welnedor
     using System;
     using System.Linq;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Text;
     using System.Windows;
@@ -854,8 +855,8 @@ namespace Welnedor
                 sList = getLatLon(Globals.CurrentSite.LocationName);
                 if (sList.Count > 0)
                 {
-                    Globals.CurrentSite.Latitude = Double.Parse(sList[0][3]);
-                    Globals.CurrentSite.Longitude = Double.Parse(sList[0][4]);
+                    Globals.CurrentSite.Latitude = Double.Parse(sList[0][3], CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.Longitude = Double.Parse(sList[0][4], CultureInfo.InvariantCulture);
                 }
                 else {
                     // When the zip is not found in the local table, these fixed coordinates are

@@ -3,6 +3,7 @@ using Welnedor.com.velrelix.weather;
 using Welnedor.Messaging;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 
@@ -85,56 +86,56 @@ namespace Welnedor.Weather
                     XmlNode node1 = xdoc.GetElementsByTagName("data")[1];
                     // Each value is the text between the first two double quotes of the node's
                     // markup, which means its first attribute.
-                    Globals.CurrentSite.Intercept = double.Parse(getETValue(node1.OuterXml.ToString()));
+                    Globals.CurrentSite.Intercept = double.Parse(getETValue(node1.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
 
                     XmlNode node2 = xdoc.GetElementsByTagName("data")[2];
-                    Globals.CurrentSite.Slope = double.Parse(getETValue(node2.OuterXml.ToString()));
+                    Globals.CurrentSite.Slope = double.Parse(getETValue(node2.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node3 = xdoc.GetElementsByTagName("data")[3];
-                    Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(node3.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(node3.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node4 = xdoc.GetElementsByTagName("data")[4];
-                    Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(node4.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(node4.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node5 = xdoc.GetElementsByTagName("data")[5];
-                    Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(node5.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(node5.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node6 = xdoc.GetElementsByTagName("data")[6];
-                    Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(node6.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(node6.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node7 = xdoc.GetElementsByTagName("data")[7];
-                    Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(node7.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(node7.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node8 = xdoc.GetElementsByTagName("data")[8];
-                    Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(node8.OuterXml.ToString()));
+                    Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(node8.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node9 = xdoc.GetElementsByTagName("data")[9];
-                    Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(node9.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(node9.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node10 = xdoc.GetElementsByTagName("data")[10];
-                    Globals.CurrentSite.MetAng1 = double.Parse(getETValue(node10.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAng1 = double.Parse(getETValue(node10.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node11 = xdoc.GetElementsByTagName("data")[11];
-                    Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(node11.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(node11.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node12 = xdoc.GetElementsByTagName("data")[12];
-                    Globals.CurrentSite.MetAng2 = double.Parse(getETValue(node12.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAng2 = double.Parse(getETValue(node12.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node13 = xdoc.GetElementsByTagName("data")[13];
-                    Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(node13.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(node13.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node14 = xdoc.GetElementsByTagName("data")[14];
-                    Globals.CurrentSite.MetAng3 = double.Parse(getETValue(node14.OuterXml.ToString()));
+                    Globals.CurrentSite.MetAng3 = double.Parse(getETValue(node14.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node15 = xdoc.GetElementsByTagName("data")[15];
                     
-                    Globals.CurrentSite.MetMean = double.Parse(getETValue(node15.OuterXml.ToString()));
+                    Globals.CurrentSite.MetMean = double.Parse(getETValue(node15.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
                     XmlNode node16 = xdoc.GetElementsByTagName("data")[16];
 
 
-                    Globals.CurrentSite.MaxET = double.Parse(getETValue(node16.OuterXml.ToString()));
+                    Globals.CurrentSite.MaxET = double.Parse(getETValue(node16.OuterXml.ToString()), CultureInfo.InvariantCulture);
 
 
                     // The advisor calculation runs before the schedule is displayed, so the
@@ -237,22 +238,22 @@ namespace Welnedor.Weather
                 xdoc.LoadXml(e.Result);
 
                 XmlNodeList dataNodes = xdoc.GetElementsByTagName("data");
-                Globals.CurrentSite.Intercept = double.Parse(getETValue(dataNodes[1].OuterXml));
-                Globals.CurrentSite.Slope = double.Parse(getETValue(dataNodes[2].OuterXml));
-                Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(dataNodes[3].OuterXml));
-                Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(dataNodes[4].OuterXml));
-                Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(dataNodes[5].OuterXml));
-                Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(dataNodes[6].OuterXml));
-                Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(dataNodes[7].OuterXml));
-                Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(dataNodes[8].OuterXml));
-                Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(dataNodes[9].OuterXml));
-                Globals.CurrentSite.MetAng1 = double.Parse(getETValue(dataNodes[10].OuterXml));
-                Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(dataNodes[11].OuterXml));
-                Globals.CurrentSite.MetAng2 = double.Parse(getETValue(dataNodes[12].OuterXml));
-                Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(dataNodes[13].OuterXml));
-                Globals.CurrentSite.MetAng3 = double.Parse(getETValue(dataNodes[14].OuterXml));
-                Globals.CurrentSite.MetMean = double.Parse(getETValue(dataNodes[15].OuterXml));
-                Globals.CurrentSite.MaxET = double.Parse(getETValue(dataNodes[16].OuterXml));
+                Globals.CurrentSite.Intercept = double.Parse(getETValue(dataNodes[1].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.Slope = double.Parse(getETValue(dataNodes[2].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(dataNodes[3].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(dataNodes[4].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(dataNodes[5].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(dataNodes[6].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(dataNodes[7].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(dataNodes[8].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(dataNodes[9].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAng1 = double.Parse(getETValue(dataNodes[10].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(dataNodes[11].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAng2 = double.Parse(getETValue(dataNodes[12].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(dataNodes[13].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetAng3 = double.Parse(getETValue(dataNodes[14].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MetMean = double.Parse(getETValue(dataNodes[15].OuterXml), CultureInfo.InvariantCulture);
+                Globals.CurrentSite.MaxET = double.Parse(getETValue(dataNodes[16].OuterXml), CultureInfo.InvariantCulture);
 
                 Globals.MainWindow.displayETSchedule();
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows;
@@ -153,9 +154,9 @@ namespace Welnedor.Weather
 
                     // Casting to int truncates toward zero, so 71.9 becomes 71 and -3.7 becomes
                     // -3.
-                    resultWeather.AverageTemperature = (int)double.Parse(Et[1]);
-                    resultWeather.AverageHumidity = (int)double.Parse(Et[2]);
-                    resultWeather.AverageWindSpeed = (int)double.Parse(Et[3]);
+                    resultWeather.AverageTemperature = (int)double.Parse(Et[1], CultureInfo.InvariantCulture);
+                    resultWeather.AverageHumidity = (int)double.Parse(Et[2], CultureInfo.InvariantCulture);
+                    resultWeather.AverageWindSpeed = (int)double.Parse(Et[3], CultureInfo.InvariantCulture);
                     resultWeather.ET = convertInchesToMillimeters(Et[0]);
              }
 
@@ -231,7 +232,7 @@ namespace Welnedor.Weather
             double temp = 0d;
             // Text that does not parse yields 0 mm instead of an error; for example, 0.25 inches
             // becomes 6.35 mm.
-            if (double.TryParse(valueInInches, out temp))
+            if (double.TryParse(valueInInches, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
             {
                 returnValue = temp * 25.4;
             }
