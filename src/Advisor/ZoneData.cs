@@ -25,8 +25,8 @@ namespace Welnedor.Advisor
         public double MinTemperature { get; set; } //Min Recorded Temperature for this day in the Last 24 hours
 
         /// <summary>
-        /// Percent value. It enters vapor pressure directly as a multiplier, so callers supply it
-        /// in the scale RunTime expects.
+        /// A fraction, such as 0.45 for 45 percent, as InputTranslate.GetHumidity gives it. It enters
+        /// vapor pressure directly as a multiplier.
         /// </summary>
         public double Humidity { get; set; } //Avg Recorded Humidity for this day in the Last 24 Hours
 
