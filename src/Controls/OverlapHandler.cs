@@ -41,6 +41,9 @@ namespace Welnedor.Controls {
 
 			endTimeAvailable = startTimeAvailable + MaxDuration;
 
+			// The run length of every program, summed the same way, for the scheduled events below.
+			int[] programRunLengths = Globals.CurrentSite.ProgramList.Select(p => Globals.CurrentSite.ZoneList.Where(z => p.SubscribedZoneList.Contains(z.Index)).Sum(z => z.Runtimes[p.Index])).ToArray();
+
 
 			//first check if the preferences are within bounds
 			int StartBound = 0;
@@ -203,12 +206,7 @@ namespace Welnedor.Controls {
 				{
 					Program eventProgram = Globals.CurrentSite.ProgramList[e.ProgramIndex];
 					int onTimeScheduled = eventProgram.StartTimes[e.StartTimeIndex].Hour * 60 + eventProgram.StartTimes[e.StartTimeIndex].Minute;
-					int offTimeScheduled = onTimeScheduled;
-					foreach (Zone zoneCounter in Globals.CurrentSite.ZoneList)
-					{
-						if (eventProgram.SubscribedZoneList.Contains(zoneCounter.Index))
-							offTimeScheduled += zoneCounter.Runtimes[eventProgram.Index];
-					}
+					int offTimeScheduled = onTimeScheduled + programRunLengths[e.ProgramIndex];
 					if (e.ZoneIndex == SelectedEvent.ZoneIndex && e != SelectedEvent)
 					{
 						start = Math.Max(startTimeAvailable, onTimeScheduled);
