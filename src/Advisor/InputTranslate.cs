@@ -7,7 +7,7 @@ namespace Welnedor.Advisor
     /// </summary>
     public class InputTranslate
     {
-        public double FahrenheitToCelcius(double fahrenheit)
+        public double FahrenheitToCelsius(double fahrenheit)
         {
             return (5.0 / 9.0) * (fahrenheit - 32);
         }

@@ -339,7 +339,7 @@ namespace Welnedor.Advisor
                 { 0.30, 0.65, 0.50 }, // Shrub Roses
                 { 0.75, 0.95, 0.80 } // warm Seasoned Cultivars
             };
-            double inicial = cropCoefficientArr[PlantType, 0];
+            double initial = cropCoefficientArr[PlantType, 0];
             double mid = cropCoefficientArr[PlantType, 1];
             double final = cropCoefficientArr[PlantType, 2];
 
@@ -361,7 +361,7 @@ namespace Welnedor.Advisor
             { 
                 case 1: // January
                 case 2: // February
-                    cCoef = inicial;
+                    cCoef = initial;
                     break;
                 case 3: // March
                 case 4: // April
@@ -369,7 +369,7 @@ namespace Welnedor.Advisor
                     // Crop coefficient is linear from March 1 to June 1. eqDay 59 is Feb 28 and
                     // span 92, giving mid-value on day 151. In a leap year the schedule shifts by
                     // a day.
-                    cCoef = inicial + ((eqDay - 59) / 92) * (mid - inicial);
+                    cCoef = initial + ((eqDay - 59) / 92) * (mid - initial);
                     break;
                 case 6: // June
                 case 7: // July
@@ -385,13 +385,13 @@ namespace Welnedor.Advisor
                     cCoef = final;
                     break;
                 case 11: // November
-                    cCoef = final + ((eqDay - 304) / 30) * (inicial - final);
+                    cCoef = final + ((eqDay - 304) / 30) * (initial - final);
                     break;
                 case 12: // December
-                    cCoef = inicial;
+                    cCoef = initial;
                     break;
                 default:
-                    cCoef = inicial;
+                    cCoef = initial;
                     break;
             }
             

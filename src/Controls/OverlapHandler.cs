@@ -149,9 +149,9 @@ namespace Welnedor.Controls {
 				// stay at the whole day, 0 to 1439.
 				foreach (int eventIndex in ConflictList(SelectedEvent, startTimeAvailable, endTimeAvailable))
 				{
-					int onTimeConfliclts = Globals.SelectedProgram.StartTimes[eventIndex].Hour * 60 + Globals.SelectedProgram.StartTimes[eventIndex].Minute;
-					int offTimeConflicts = onTimeConfliclts + MaxDuration;
-					start = Math.Max(startTimeAvailable, onTimeConfliclts);
+					int onTimeConflicts = Globals.SelectedProgram.StartTimes[eventIndex].Hour * 60 + Globals.SelectedProgram.StartTimes[eventIndex].Minute;
+					int offTimeConflicts = onTimeConflicts + MaxDuration;
+					start = Math.Max(startTimeAvailable, onTimeConflicts);
 					end = Math.Min(endTimeAvailable, offTimeConflicts);
 				}
 
@@ -304,10 +304,10 @@ namespace Welnedor.Controls {
 				if (tstart < tend)
 				{
 					List<int> newOverlaps = new List<int>();
-					foreach (int denEvent in wEvents)
+					foreach (int otherEvent in wEvents)
 					{
-						if (denEvent != eventIndex)
-							newOverlaps.Add(denEvent);
+						if (otherEvent != eventIndex)
+							newOverlaps.Add(otherEvent);
 					}
 					overlaps = Math.Max(Overlaps(tstart, tend, newOverlaps) + 1, overlaps);
 				}
@@ -347,18 +347,18 @@ namespace Welnedor.Controls {
 				{
 					// returnEvents is shared by every call, so slots are appended across branches.
 					returnEvents.Add(eventIndex);
-					List<int> denEvents = new List<int>();
-					foreach (int denEvent in  EventsToBeChecked)
+					List<int> otherEvents = new List<int>();
+					foreach (int otherEvent in  EventsToBeChecked)
 					{
-						if (denEvent != eventIndex)
-							denEvents.Add(denEvent);
+						if (otherEvent != eventIndex)
+							otherEvents.Add(otherEvent);
 					}
 					// The returned list is returnEvents itself, so its count includes the slot
 					// just added. The recursive call runs twice, adding nothing the second time.
-					List<int> tempList = OverlapList(tstart, tend, denEvents, returnEvents, count + 1);
+					List<int> tempList = OverlapList(tstart, tend, otherEvents, returnEvents, count + 1);
 					if (tempList.Count > longestList.Count)
 					{
-						longestList = OverlapList(tstart, tend, denEvents, returnEvents, count + 1);
+						longestList = OverlapList(tstart, tend, otherEvents, returnEvents, count + 1);
 						break;
 					}
 				}

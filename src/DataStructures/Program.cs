@@ -220,7 +220,7 @@ namespace Welnedor.DataStructures
 		/// <summary>
 		/// The list stays sorted and free of duplicates.
 		/// </summary>
-		public void SusbscribeZone(int zoneIndex)
+		public void SubscribeZone(int zoneIndex)
 		{
 			if(!zoneSubscriptionList.Contains(zoneIndex))
 			{

@@ -376,7 +376,7 @@ namespace Welnedor.DataStructures
             {
                 Zone addZone = new DataStructures.Zone(inputName);
                 addZone.Index = index;
-                Globals.CurrentSite.ProgramList[0].SusbscribeZone(index);
+                Globals.CurrentSite.ProgramList[0].SubscribeZone(index);
                 // addZone is being inserted into the zone list at the end of the grid.
                 zoneList.Add(addZone);
             }

@@ -14,8 +14,8 @@ namespace Welnedor.Tools
         static BindingTools()
         {
             // Removing before adding keeps the handler from being registered twice.
-            Globals.MainWindowInitialized -= TeltevoGlobals_MainWindowInitialized;
-            Globals.MainWindowInitialized += TeltevoGlobals_MainWindowInitialized;
+            Globals.MainWindowInitialized -= Globals_MainWindowInitialized;
+            Globals.MainWindowInitialized += Globals_MainWindowInitialized;
         }
 
         public static void AddDataBinding(string sourcePropertyName, object dataSource, DependencyProperty targetProperty, FrameworkElement targetElement)
@@ -85,7 +85,7 @@ namespace Welnedor.Tools
             }
         }
 
-        private static void TeltevoGlobals_MainWindowInitialized(object sender, EventArgs e)
+        private static void Globals_MainWindowInitialized(object sender, EventArgs e)
         {
             Globals.MainWindow.DeviceConnected -= MainWindow_DeviceConnected;
             Globals.MainWindow.DeviceConnected += MainWindow_DeviceConnected;

@@ -50,7 +50,7 @@ namespace Welnedor.Weather
                     try
                     {
 
-                        server.EcxtraCompleted += new EcxtraCompletedEventHandler(server_WelnedorCompleted);
+                        server.EcxtraCompleted += new EcxtraCompletedEventHandler(server_EcxtraCompleted);
                         // Columns 0, 3 and 4 are passed in that order; the completion handler
                         // closes the wait dialog.
                         server.EcxtraAsync(zipCodeList[0][0], zipCodeList[0][3], zipCodeList[0][4]);
@@ -71,7 +71,7 @@ namespace Welnedor.Weather
                 }
             }
         }
-        void server_WelnedorCompleted(object sender, EcxtraCompletedEventArgs e)
+        void server_EcxtraCompleted(object sender, EcxtraCompletedEventArgs e)
         {
             
             waitMessage.Close();
@@ -179,7 +179,7 @@ namespace Welnedor.Weather
         {
             // This stores the latest parsed line.
             string[] csvLine = null;
-            List<string []> postelZonelist = new List<string[]>();
+            List<string []> postalZoneList = new List<string[]>();
             // We open the file in read mode.
             try
             {
@@ -195,7 +195,7 @@ namespace Welnedor.Weather
                     // Add the id and name to the List
                     if (csvLine[0] == zip)
                     {
-                        postelZonelist.Add(csvLine);
+                        postalZoneList.Add(csvLine);
                         break;
                     }
 
@@ -203,14 +203,14 @@ namespace Welnedor.Weather
                 // Close off the StreamReader to clean up resources.
                 sr.Close();
                 //It needs to get rid of the quote so it could search the value correctly. 
-                string tempString = postelZonelist[0][3];
+                string tempString = postalZoneList[0][3];
                 int tempIn = tempString.Length;
                 // Removes the first and last characters of columns 3 and 4, which are taken to be
                 // surrounding quotes.
-                postelZonelist[0][3] = tempString.Substring(1, tempIn - 2);
-                tempString = postelZonelist[0][4];
+                postalZoneList[0][3] = tempString.Substring(1, tempIn - 2);
+                tempString = postalZoneList[0][4];
                 tempIn = tempString.Length;
-                postelZonelist[0][4] = tempString.Substring(1, tempIn - 2);
+                postalZoneList[0][4] = tempString.Substring(1, tempIn - 2);
 
             }
             catch
@@ -220,12 +220,12 @@ namespace Welnedor.Weather
 
             // Every error, including no match, produces an empty list; callers must check Count
             // before indexing.
-            return postelZonelist;
+            return postalZoneList;
         }
 
 
         /// <summary>
-        /// Does the same parse as server_WelnedorCompleted, but for a string result, and without
+        /// Does the same parse as server_EcxtraCompleted, but for a string result, and without
         /// running the advisor calculation.
         /// </summary>
         void server_requestDataCompleted(object sender, com.valbenex.valnetra.requestDataCompletedEventArgs e)

@@ -64,9 +64,9 @@ namespace Welnedor.Weather
 
         protected virtual void OnMultipleLocationsFound(MultipleLocationsFoundEventArgs e)
         {
-            EventHandler<MultipleLocationsFoundEventArgs> eventHanlder = MultipleLocationsFound;
-            if (eventHanlder != null)
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, eventHanlder, this, e);
+            EventHandler<MultipleLocationsFoundEventArgs> eventHandler = MultipleLocationsFound;
+            if (eventHandler != null)
+                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, eventHandler, this, e);
                 
         }
 
@@ -129,7 +129,7 @@ namespace Welnedor.Weather
                 List<string[]> zipCodeList = new List<string[]>();
                 string[] Et = new string[12];
                 
-                TeltetoET zedEt = new TeltetoET();
+                TeltetoET telteto = new TeltetoET();
 
                
                 // This stores the searching result.
@@ -137,7 +137,7 @@ namespace Welnedor.Weather
                 {
                     // Throws if the CSV has no matching row, because zipCodeList[0] is read below;
                     // the general catch then reports InvalidSearchText.
-                    zipCodeList = zedEt.parseCSV(locationID.ToString());
+                    zipCodeList = telteto.parseCSV(locationID.ToString());
 
                     // Get the values we want.
                     using (TeltetoWebservice svs = new TeltetoWebservice())

@@ -19,7 +19,7 @@ public class AdvisorTests
         return new ZoneData
         {
             Month = 7, Day = 15, Latitude = 39.0, Altitude = 100, SensorHeight = 2,
-            MaxTemperature = t.FahrenheitToCelcius(85), MinTemperature = t.FahrenheitToCelcius(85),
+            MaxTemperature = t.FahrenheitToCelsius(85), MinTemperature = t.FahrenheitToCelsius(85),
             Humidity = t.GetHumidity(45), Wind = t.GetWind(7),
             Exposure = t.GetExposure(exposure), Slope = t.GetSlope(slope),
             PlantType = (int)ZonePlants.GRASS, SoilType = (int)soil, SprinklerType = (int)sprinkler,
