@@ -353,7 +353,7 @@ namespace Welnedor
             runtimeBox.Text = Math.Max(value, 0).ToString();
             // The zone belongs to the program while it runs in it.
             if (value > 0)
-                Globals.CurrentSite.ProgramList[program].SusbscribeZone(Globals.SelectedZone.Index);
+                Globals.CurrentSite.ProgramList[program].SubscribeZone(Globals.SelectedZone.Index);
             else
                 Globals.CurrentSite.ProgramList[program].UnsubscribeZone(Globals.SelectedZone.Index);
         }
@@ -571,8 +571,8 @@ namespace Welnedor
                         Day = DateTime.Now.Day,
                         Latitude = site.Latitude,
                         Altitude = site.Altitude,
-                        MaxTemperature = translate.FahrenheitToCelcius(site.Temperature),
-                        MinTemperature = translate.FahrenheitToCelcius(site.Temperature),
+                        MaxTemperature = translate.FahrenheitToCelsius(site.Temperature),
+                        MinTemperature = translate.FahrenheitToCelsius(site.Temperature),
                         Humidity = translate.GetHumidity(site.Humidity),
                         Wind = translate.GetWind(site.Wind),
                         SensorHeight = 2,
@@ -905,7 +905,7 @@ namespace Welnedor
         private List<string[]> getLatLon(string zip)
         {
             string[] data = null;
-            List<string[]> mapOfZipCognitiveData = new List<string[]>();
+            List<string[]> zipCodeList = new List<string[]>();
             try
             {
                 TextReader tr = new StreamReader(Application.GetResourceStream(new Uri(@"Resources/zipcode.csv", UriKind.Relative)).Stream);
@@ -919,7 +919,7 @@ namespace Welnedor
                     // matching line.
                     if (data[0] == zip)
                     {
-                        mapOfZipCognitiveData.Add(data);
+                        zipCodeList.Add(data);
                         break;
                     }
                 }
@@ -928,16 +928,16 @@ namespace Welnedor
                 // list is returned; callers must check Count. Columns 3 and 4 lose one character
                 // at each end, so a field stored as "33.1" with its surrounding quotes comes back
                 // as 33.1, ready for Double.Parse.
-                string s = mapOfZipCognitiveData[0][3];
+                string s = zipCodeList[0][3];
                 int len = s.Length;
-                mapOfZipCognitiveData[0][3] = s.Substring(1, len - 2);
-                s = mapOfZipCognitiveData[0][4];
+                zipCodeList[0][3] = s.Substring(1, len - 2);
+                s = zipCodeList[0][4];
                 len = s.Length;
-                mapOfZipCognitiveData[0][4] = s.Substring(1, len - 2);
+                zipCodeList[0][4] = s.Substring(1, len - 2);
             }
             catch { }
 
-            return mapOfZipCognitiveData;
+            return zipCodeList;
         }
 
         private void weather_WeatherLoadFailed(object sender, WeatherLoadFailedEventArgs e)
@@ -1143,7 +1143,7 @@ namespace Welnedor
         private string showRestrictionDays()
         {
             string sSchedule = "";
-            int m_restrictionDaysNew = (int)Globals.CurrentSite.Restrictions.ScheduleDays;
+            int restrictionDays = (int)Globals.CurrentSite.Restrictions.ScheduleDays;
             int[] dayCalArray = new int[] { 0x01, 0x02, 0x04, 0x08, 0x10, 0x20, 0x40 };
 
             for (int i = 0; i < dayCalArray.Length; ++i)
@@ -1151,43 +1151,43 @@ namespace Welnedor
                 switch (i)
                 {
                     case 0:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Sun, ";
                         }
                         break;
                     case 1:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Mon, ";
                         }
                         break;
                     case 2:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Tue, ";
                         }
                         break;
                     case 3:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Wed, ";
                         }
                         break;
                     case 4:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Thu, ";
                         }
                         break;
                     case 5:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Fri, ";
                         }
                         break;
                     case 6:
-                        if ((m_restrictionDaysNew & dayCalArray[i]) <= 0)
+                        if ((restrictionDays & dayCalArray[i]) <= 0)
                         {
                             sSchedule += "Sat, ";
                         }
@@ -1200,14 +1200,14 @@ namespace Welnedor
         
         public void setRestrictionCalDays()
         {
-            int m_itotDays;
+            int restrictionDays;
             int[] dayCalArray = new int[] { 0x01, 0x02, 0x04, 0x08, 0x10, 0x20, 0x40 };
 
-            m_itotDays = (int)Globals.CurrentSite.Restrictions.ScheduleDays;
+            restrictionDays = (int)Globals.CurrentSite.Restrictions.ScheduleDays;
             // The masked value passed on is either 0 or the day's own bit, not 1. For example,
             // Wednesday (i = 3) receives 0x08 when set.
             for (int i = 0;i<dayCalArray.Length;++i)
-                setRestrictionDays(i,(m_itotDays & dayCalArray[i]));
+                setRestrictionDays(i,(restrictionDays & dayCalArray[i]));
             
         }
 

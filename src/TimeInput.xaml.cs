@@ -28,7 +28,7 @@ namespace Welnedor
             Hour = 0;
             Minute = 0;
             // The scrollbar rests in the middle so a click on either arrow moves it off 0.5 and
-            // incrementHours can tell the direction.
+            // sbIncreaseDecrease_Scroll can tell the direction.
             sbIncreaseDecrease.Value = SBCONSTANTVALUE;
             // Runs the Enabled setter so the child controls and the check box start out enabled
             // and checked.
@@ -232,7 +232,7 @@ namespace Welnedor
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public void incrementHours(object sender, RoutedEventArgs e)
+        public void sbIncreaseDecrease_Scroll(object sender, RoutedEventArgs e)
         {
             // A Value below the midpoint means the scrollbar moved down in value, which is treated
             // as an increase of the focused field.

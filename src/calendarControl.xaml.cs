@@ -216,7 +216,7 @@ namespace Welnedor
             ClearDays();
 
             Program tempSelectedProgram;
-            Program tSP = Globals.SelectedProgram;
+            Program selectedProgram = Globals.SelectedProgram;
             // One list gathers the events of every program.
             List<ScheduledEvent> se = new List<ScheduledEvent>();
 
@@ -506,7 +506,7 @@ namespace Welnedor
             }
 
             // Restores the user's program after the loop reassigned it.
-            Globals.SelectedProgram = tSP;
+            Globals.SelectedProgram = selectedProgram;
 
         }
         public void zoomETSchedule()

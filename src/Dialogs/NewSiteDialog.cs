@@ -67,7 +67,7 @@ namespace Welnedor.Dialogs
             tbDefaultHr.GotFocus += new RoutedEventHandler(tbDefaultHr_GotFocus);
             tbDefaultMin.GotFocus += new RoutedEventHandler(tbDefaultMin_GotFocus);
             lblZones.ToolTip = "A zone or station is a group of sprinklers controller by a single valve. Enter the number of zones to be included in the watering program.";
-            lblRestictionDays.ToolTip = "Scheduling Advisor will not water on days selected";
+            lblRestrictionDays.ToolTip = "Scheduling Advisor will not water on days selected";
 
         }
         #endregion

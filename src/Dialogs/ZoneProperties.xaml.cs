@@ -233,12 +233,12 @@ namespace Welnedor.Dialogs
                         // on each visit.
                         tbZonePropOutput.Text = "";
 
-                        Hyperlink createExcel = new Hyperlink(new Run("Zone Worksheet"));
-                        createExcel.NavigateUri = new Uri(hyperlink);
-                        createExcel.RequestNavigate += Hyperlink_RequestNavigate;
+                        Hyperlink worksheetLink = new Hyperlink(new Run("Zone Worksheet"));
+                        worksheetLink.NavigateUri = new Uri(hyperlink);
+                        worksheetLink.RequestNavigate += Hyperlink_RequestNavigate;
                         tbZonePropOutput.Inlines.Add(new Run(initialText));
                         tbZonePropOutput.Inlines.Add(new Bold(new Run(initialTextBold1)));
-                        tbZonePropOutput.Inlines.Add(new Bold(createExcel));
+                        tbZonePropOutput.Inlines.Add(new Bold(worksheetLink));
                         tbZonePropOutput.Inlines.Add(new Bold(new Run(initialTextBold2)));
                     }
                     else

@@ -22,7 +22,7 @@ namespace Welnedor.Dialogs
             catch
             { }
         }
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

@@ -172,15 +172,15 @@ namespace Welnedor.Factories
 
 			// This button covers the whole tile because its margin is zero. It carries the zone in
 			// Tag so the click handler can find it.
-			var hitTesterForForSelecting = new Button();
-			hitTesterForForSelecting.Margin = new Thickness(0, 0, 0, 0);
-			hitTesterForForSelecting.Tag = newZone;
-			hitTesterForForSelecting.MouseDoubleClick += zoneButtonForHitting_MouseDoubleClick;
-			hitTesterForForSelecting.Click += zoneButtonForHitting_Click;
-			hitTesterForForSelecting.Background = Brushes.Transparent;
-			hitTesterForForSelecting.BorderBrush = Brushes.Transparent;
-			hitTesterForForSelecting.Opacity = 0.2;
-			zoneGrid.Children.Add(hitTesterForForSelecting);
+			var zoneButtonForHitting = new Button();
+			zoneButtonForHitting.Margin = new Thickness(0, 0, 0, 0);
+			zoneButtonForHitting.Tag = newZone;
+			zoneButtonForHitting.MouseDoubleClick += zoneButtonForHitting_MouseDoubleClick;
+			zoneButtonForHitting.Click += zoneButtonForHitting_Click;
+			zoneButtonForHitting.Background = Brushes.Transparent;
+			zoneButtonForHitting.BorderBrush = Brushes.Transparent;
+			zoneButtonForHitting.Opacity = 0.2;
+			zoneGrid.Children.Add(zoneButtonForHitting);
 
 			// The zone keeps a reference back to its tile, so the tile and the zone point at each
 			// other.
