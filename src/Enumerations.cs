@@ -24,7 +24,6 @@ namespace Welnedor
         OddDays = 3,
         EvenDays = 4,
         Off = 2,
-        Manual = WateringDays,
     }
 
     /// <summary>

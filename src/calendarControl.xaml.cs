@@ -289,7 +289,7 @@ namespace Welnedor
                                     // Globals.SelectedProgram is the program p of this pass here,
                                     // so these are p's schedule settings, not the user's
                                     // selection.
-                                    ScheduleTypes oldType = Globals.SelectedProgram.ScheduleType;
+                                    ScheduleTypes programType = Globals.SelectedProgram.ScheduleType;
                                     ScheduledDays days = Globals.SelectedProgram.ScheduleDays;
                                     int interval = Globals.SelectedProgram.IntervalDays;
 
@@ -297,9 +297,9 @@ namespace Welnedor
                                     if (CurrentlySelectedDay != Sunday || !isSelectedDay)
                                     {
                                         // A day is blocked only when the site restriction is
-                                        // Manual and lists this day. Every other restriction type
+                                        // Watering Days and lists this day. Every other restriction type
                                         // lets the day through to the odd/even checks below.
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Sunday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Sunday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             // An OddDays restriction lets only even dates through.
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Sunday))
@@ -316,14 +316,14 @@ namespace Welnedor
                                                         // selected slot stays visible.
                                                         Panel.SetZIndex(sundayRectangleButton, 2000);
                                                     }
-                                                    // && binds tighter than ||, so Manual plus this
+                                                    // && binds tighter than ||, so Watering Days plus this
                                                     // day's flag is one alternative. The program's own
                                                     // schedule decides whether the block is added. When
                                                     // none match, the button just built is dropped.
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Sunday) != 0 || (
-                                                                 (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Sunday)) ||
-                                                                 (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Sunday)) ||
-                                                                 (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Sunday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Sunday) != 0 || (
+                                                                 (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Sunday)) ||
+                                                                 (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Sunday)) ||
+                                                                 (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Sunday, interval))))
                                                         Sunday.Children.Add(sundayRectangleButton);
                                                 }
                                             }
@@ -334,7 +334,7 @@ namespace Welnedor
                                     // MONDAY //
                                     if (CurrentlySelectedDay != Monday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Monday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Monday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Monday))
                                             {
@@ -346,10 +346,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(mondayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Monday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Monday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Monday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Monday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Monday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Monday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Monday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Monday, interval))))
                                                         Monday.Children.Add(mondayRectangleButton);
                                                 }
                                             }
@@ -360,7 +360,7 @@ namespace Welnedor
                                     // TUESDAY //
                                     if (CurrentlySelectedDay != Tuesday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Tuesday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Tuesday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Tuesday))
                                             {
@@ -372,10 +372,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(tuesdayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Tuesday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Tuesday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Tuesday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Tuesday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Tuesday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Tuesday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Tuesday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Tuesday, interval))))
                                                         Tuesday.Children.Add(tuesdayRectangleButton);
                                                 }
                                             }
@@ -386,7 +386,7 @@ namespace Welnedor
                                     // WEDNESDAY //
                                     if (CurrentlySelectedDay != Wednesday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Wednesday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Wednesday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Wednesday))
                                             {
@@ -398,10 +398,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(wednesdayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Wednesday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Wednesday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Wednesday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Wednesday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Wednesday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Wednesday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Wednesday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Wednesday, interval))))
                                                         Wednesday.Children.Add(wednesdayRectangleButton);
                                                 }
                                             }
@@ -412,7 +412,7 @@ namespace Welnedor
                                     // THURSDAY //
                                     if (CurrentlySelectedDay != Thursday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Thursday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Thursday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Thursday))
                                             {
@@ -425,10 +425,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(thursdayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Thursday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Thursday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Thursday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Thursday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Thursday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Thursday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Thursday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Thursday, interval))))
                                                         Thursday.Children.Add(thursdayRectangleButton);
                                                 }
                                             }
@@ -439,7 +439,7 @@ namespace Welnedor
                                     // FRIDAY //
                                     if (CurrentlySelectedDay != Friday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Friday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Friday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Friday))
                                             {
@@ -451,10 +451,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(fridayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Friday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Friday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Friday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Friday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Friday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Friday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Friday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Friday, interval))))
                                                         Friday.Children.Add(fridayRectangleButton);
                                                 }
                                             }
@@ -465,7 +465,7 @@ namespace Welnedor
                                     // SATURDAY //
                                     if (CurrentlySelectedDay != Saturday || !isSelectedDay)
                                     {
-                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Saturday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.Manual || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
+                                        if ((Globals.CurrentSite.Restrictions.ScheduleDays & ScheduledDays.Saturday) == 0 || Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.WateringDays || Globals.CurrentSite.Restrictions.ScheduleType == ScheduleTypes.Off)
                                         {
                                             if (Globals.CurrentSite.Restrictions.ScheduleType != ScheduleTypes.OddDays || isEvenDay(DayOfWeek.Saturday))
                                             {
@@ -477,10 +477,10 @@ namespace Welnedor
                                                     {
                                                         Panel.SetZIndex(saturdayRectangleButton, 2000);
                                                     }
-                                                    if (oldType == ScheduleTypes.Manual && (days & ScheduledDays.Saturday) != 0 || (
-                                                                   (oldType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Saturday)) ||
-                                                                   (oldType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Saturday)) ||
-                                                                   (oldType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Saturday, interval))))
+                                                    if (programType == ScheduleTypes.WateringDays && (days & ScheduledDays.Saturday) != 0 || (
+                                                                   (programType == ScheduleTypes.EvenDays && isEvenDay(DayOfWeek.Saturday)) ||
+                                                                   (programType == ScheduleTypes.OddDays && !isEvenDay(DayOfWeek.Saturday)) ||
+                                                                   (programType == ScheduleTypes.IntervalDays && isIntervalDay(DayOfWeek.Saturday, interval))))
                                                         Saturday.Children.Add(saturdayRectangleButton);
                                                 }
                                             }
