@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Welnedor.Advisor;
 
 namespace Welnedor.Advisor
 {
@@ -33,17 +32,17 @@ namespace Welnedor.Advisor
             double infiltrationRunTime = 1 ;
             // Root depth in meters times available water per unit depth gives stored water.
             // Dividing by 0.0254 converts it to inches.
-            double rootDepth = CalculateRootDepth() * AvailableWater() / 0.0254;
-            double maxSwing = CalculateManagementAllowableDepletion() * rootDepth;
+            double totalAvailableWater = CalculateRootDepth() * AvailableWater() / 0.0254;
+            double maxSwing = CalculateManagementAllowableDepletion() * totalAvailableWater;
 
             double dailyEvapotranspirationRate = CalculateDailyFAO56EvapotranspirationRate(Zone.Month, Zone.Day, Zone.Latitude, Zone.Exposure, Zone.MaxTemperature, Zone.MinTemperature, Zone.Humidity, Zone.Wind, Zone.SensorHeight, Zone.Altitude);
             double cropCoefficient = CalculateCropCoefficient();
             double evaporationCoefficient = 1;
             double evapotranspiration = 1;
-            double stressCoefficient = 0;
+            double rootZoneDepletion = 0;
             double[] soilTypeDrainageRate = new double[3] { 0.08, 0.15, 0.16 };
-            // stressCoefficient is zero here, so this first pass assumes no depletion.
-            evaporationCoefficient = CalculateEvaporationCoefficient(soilTypeDrainageRate[Zone.SoilType], stressCoefficient, cropCoefficient);
+            // rootZoneDepletion is zero here, so this first pass assumes no depletion.
+            evaporationCoefficient = CalculateEvaporationCoefficient(soilTypeDrainageRate[Zone.SoilType], rootZoneDepletion, cropCoefficient);
             evapotranspiration = (cropCoefficient + evaporationCoefficient) * dailyEvapotranspirationRate;
             // Example: a 0.5 in swing with ET of 5.08 mm/day (0.2 in) gives 2.5, which Math.Round
             // turns into 2 days under banker's rounding. The result is at least 1.
@@ -60,21 +59,21 @@ namespace Welnedor.Advisor
             double baseRunTime;
             for (int day = 1; day <= AllowableDepletionDays; day++)
             {                
-                double stressSlope = CalculateStressCoefficient(soilTypeDrainageRate[Zone.SoilType], stressCoefficient);
-                evaporationCoefficient = CalculateEvaporationCoefficient(soilTypeDrainageRate[Zone.SoilType], stressCoefficient, cropCoefficient);
-                evapotranspiration = (stressSlope * cropCoefficient + evaporationCoefficient) * dailyEvapotranspirationRate;
+                double stressCoefficient = CalculateStressCoefficient(soilTypeDrainageRate[Zone.SoilType], rootZoneDepletion);
+                evaporationCoefficient = CalculateEvaporationCoefficient(soilTypeDrainageRate[Zone.SoilType], rootZoneDepletion, cropCoefficient);
+                evapotranspiration = (stressCoefficient * cropCoefficient + evaporationCoefficient) * dailyEvapotranspirationRate;
                 // The value of soil moisture deficit (SMD) increases on subsequent days as moisture is lost to evapotranspiration.
                 // SMD_New = SMD_Pre + ET
                 // SMD_New is the soil moisture deficit on the current day.
                 // SMD_Pre is the soil moisture detifit from the previous day.
                 // ET is the amount of water lost to evaporation and plant transpiration on the current day.
-                stressCoefficient += evapotranspiration;
+                rootZoneDepletion += evapotranspiration;
             }
 
             // Millimeters of depletion over the precipitation rate converted to mm/h gives
             // minutes. Example: 10 mm at 0.8 in/h is about 20.3 mm/h, which gives about 30
             // minutes.
-            baseRunTime = stressCoefficient * 60 / (CalculatePrecipitationRate() * 25.4);
+            baseRunTime = rootZoneDepletion * 60 / (CalculatePrecipitationRate() * 25.4);
 
             baseRunTime *= Zone.PercentAdjust / 100.0; //Use percent adjust, given that the value is taking the site percent and adjusting it with the hidden profile percent
             baseRunTime = Math.Round(baseRunTime);
@@ -98,7 +97,7 @@ namespace Welnedor.Advisor
                 // newAdjust is how many minutes of watering per hour the soil can absorb. Example:
                 // infiltration 0.2 and precipitation 0.8 give 15 minutes, so a 40-minute base
                 // needs 3 cycles.
-                suggestedCycles = Math.Ceiling((double)(baseRunTime / newAdjust));
+                suggestedCycles = Math.Ceiling(baseRunTime / newAdjust);
                 suggestedRunTime = Math.Round(baseRunTime / suggestedCycles);
             }
             else
@@ -159,21 +158,21 @@ namespace Welnedor.Advisor
             double waterHoldingCapacity = AvailableWater(smartPod) * CalculateRootDepth(smartPod) * (allowableDepletion / 100); // ((in / ft) * ft = in)
             // The site MaxET is scaled by the crop coefficient and divided by the precipitation
             // rate, giving the base runtime value used below.
-            double maxET = MaxET * CalculateCropCoefficient() / precipitationRate;
+            double baseRunTime = MaxET * CalculateCropCoefficient() / precipitationRate;
             double CycleCal;
             double SoakTimeCal = 0;
             double MaxETHolder;
 
             if (precipitationRate <= infiltrationRate)
             {
-                MaxETHolder = maxET;
+                MaxETHolder = baseRunTime;
                 CycleCal = 1;
             }
             else
             {
                 // Minutes per hour the soil can take. Cycles are the base over that, rounded up.
                 MaxETHolder = (infiltrationRate / precipitationRate) * 60;
-                CycleCal = Math.Ceiling(maxET / MaxETHolder);
+                CycleCal = Math.Ceiling(baseRunTime / MaxETHolder);
                 SoakTimeCal = (waterHoldingCapacity * 60) / infiltrationRate;
                 // The soak time is capped at 180 minutes.
                 if (SoakTimeCal > 180) //Max soak time of 180 minutes, in the case that the default value cannot be activated effectively
@@ -181,12 +180,12 @@ namespace Welnedor.Advisor
                     SoakTimeCal = 180;
                 }
             }
-            suggestedRunTime = Math.Ceiling(maxET / CycleCal);
+            suggestedRunTime = Math.Ceiling(baseRunTime / CycleCal);
             // Allowable days are taken as the holding capacity in inches rounded up, so 0.36 in
             // gives 1 day.
             AllowableDepletionDays = Math.Ceiling(waterHoldingCapacity);
             
-            System.Console.WriteLine("SmartPod Runtime: " + suggestedRunTime.ToString() + " Base: " + maxET.ToString() + " Cycles: " + CycleCal.ToString() + " Soak: " + SoakTimeCal.ToString() + " Allowable Days: " + AllowableDepletionDays);
+            System.Console.WriteLine("SmartPod Runtime: " + suggestedRunTime.ToString() + " Base: " + baseRunTime.ToString() + " Cycles: " + CycleCal.ToString() + " Soak: " + SoakTimeCal.ToString() + " Allowable Days: " + AllowableDepletionDays);
 
             return new RunTimeReturnValue((int) Math.Round(suggestedRunTime), (int) Math.Floor(CycleCal), (int) SoakTimeCal,
             (int) AllowableDepletionDays);
@@ -214,9 +213,8 @@ namespace Welnedor.Advisor
             // Atmospheric pressure in kPa falls with altitude. It is 101.3 at sea level.
             double atmosphericPressure = 101.3 * (Math.Pow((293.0 - 0.0065 * Altitude) / 293.0, 5.26));
             double averageTemperature = (MaxTemperature + MinTemperature) / 2.0;
-            // This is the slope of the saturation vapor-pressure curve at the mean temperature,
-            // despite the name.
-            double saturationVaporPressure = 4098 * (0.6108 * Math.Exp((17.27 * averageTemperature) / (averageTemperature + 237.3))) / (Math.Pow(averageTemperature + 237.3, 2));
+            // The slope of the saturation vapor-pressure curve at the mean temperature.
+            double vaporPressureCurveSlope = 4098 * (0.6108 * Math.Exp((17.27 * averageTemperature) / (averageTemperature + 237.3))) / (Math.Pow(averageTemperature + 237.3, 2));
             double psychrometricConstant = 0.000665 * atmosphericPressure;
             double es_max = 0.6108 * Math.Exp((17.27 * MaxTemperature) / (MaxTemperature + 237.3));
             double es_min = 0.6108 * Math.Exp((17.27 * MinTemperature) / (MinTemperature + 237.3));
@@ -291,7 +289,7 @@ namespace Welnedor.Advisor
 
             // dn is soil heat flux, held at zero, as usual for daily steps. The 900/(T+273) term
             // is the FAO-56 daily grass reference.
-            return (0.408*saturationVaporPressure*(netRadiation - dn)+psychrometricConstant*(900.0/(averageTemperature+273.0))*windSpeedMeterPerSecond*(es_mean-ea))/(saturationVaporPressure+psychrometricConstant*(1.0+0.34*windSpeedMeterPerSecond)); 
+            return (0.408*vaporPressureCurveSlope*(netRadiation - dn)+psychrometricConstant*(900.0/(averageTemperature+273.0))*windSpeedMeterPerSecond*(es_mean-ea))/(vaporPressureCurveSlope+psychrometricConstant*(1.0+0.34*windSpeedMeterPerSecond)); 
         }
         #endregion
 
