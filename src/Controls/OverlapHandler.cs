@@ -369,7 +369,7 @@ namespace Welnedor.Controls {
 		//experimental function to determine whether the given start and end times conflict and what the overlapped zones are...
 		private List<int> OverlappingIntervals(ScheduledEvent editedEvent, int start, int end)
 		{
-			int cycleEnd;
+			int cycleStart;
 			List<int> overlapList = new List<int>();
 			int newDuration = end - start;
 
@@ -377,13 +377,12 @@ namespace Welnedor.Controls {
 			{
 				if (i != editedEvent.StartTimeIndex && Globals.SelectedProgram.IsStartTimeEnabled[i])
 				{
-					// cycleEnd holds the other slot's start minute. That slot's run is taken as
-					// the same length as the window being tested.
-					cycleEnd = Globals.SelectedProgram.StartTimes[i].Hour * 60 + Globals.SelectedProgram.StartTimes[i].Minute ;
+					// The other slot's run is taken as the same length as the window being tested.
+					cycleStart = Globals.SelectedProgram.StartTimes[i].Hour * 60 + Globals.SelectedProgram.StartTimes[i].Minute ;
 
-					int cycleTo = cycleEnd + newDuration;
-					int tstart = Math.Max(start, cycleEnd);
-					int tend = Math.Min(end, cycleTo);
+					int cycleEnd = cycleStart + newDuration;
+					int tstart = Math.Max(start, cycleStart);
+					int tend = Math.Min(end, cycleEnd);
 					
 					if (tstart < tend)
 					{
@@ -429,14 +428,13 @@ namespace Welnedor.Controls {
 		//experimental function to determine the maximum runtime for a zone...
 		public int MaxRuntimeWithoutOverlap(ScheduledEvent selectedEvent)
 		{
-			int MaxRuntime = 0; int subtract = 0;
+			int subtract = 0;
 			int maxRuntime = 1439;
 
 			foreach (Zone zoneCounter in Globals.CurrentSite.ZoneList)
 			{
 				if (Globals.SelectedProgram.SubscribedZoneList.Contains(zoneCounter.Index))
 				{
-					MaxRuntime += zoneCounter.Runtimes[Globals.SelectedProgram.Index];
 					if (zoneCounter.Index != selectedEvent.ZoneIndex)
 					{
 						subtract += zoneCounter.Runtimes[Globals.SelectedProgram.Index];
