@@ -100,7 +100,7 @@ namespace Welnedor.Dialogs
             {
                 
                 
-                tbZoneName.Text = obj.Zone.Name.ToString();
+                tbZoneName.Text = obj.Zone.Name;
                 lblZoneStation.Content = obj.Zone.Station.ToString(); 
 
                 // Setup data binding for zone comboboxes.

@@ -59,19 +59,19 @@ namespace Welnedor.Tools
         /// </summary>
         private static bool compareVersions(string webVersion, string guiVersion)
         {
-            string[] stringW = { "", "" };
+            string[] webVersionArray = { "", "" };
             string[] guiVersionArray = { "", "" };
 
             int[] intW = { 0, 0 };
             int[] intG = { 0, 0 };
 
 
-            stringW = webVersion.Split('.');
+            webVersionArray = webVersion.Split('.');
             guiVersionArray = guiVersion.Split('.');
 
             for (int i = 0; i < intW.Length; i++)
             {
-                intW[i] = i < stringW.Length ? int.Parse(stringW[i]) : 0;
+                intW[i] = i < webVersionArray.Length ? int.Parse(webVersionArray[i]) : 0;
                 intG[i] = i < guiVersionArray.Length ? int.Parse(guiVersionArray[i]) : 0;
 
             }
@@ -131,9 +131,7 @@ namespace Welnedor.Tools
                     myRequestState.response = myHttpWebResponse;
 
                     // Get the whole file length.
-                    string status = myHttpWebResponse.StatusDescription;
                     myRequestState.totalBytes = myRequestState.response.ContentLength;
-                    string len = myRequestState.response.ContentLength.ToString();
                     myHttpWebResponse.Close();
                 }
             }

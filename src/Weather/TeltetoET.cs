@@ -82,60 +82,60 @@ namespace Welnedor.Weather
                     
                     // Only nodes 1 through 16 of the data elements are read, in a fixed order, so
                     // the service's element order determines which coefficient each value sets.
-                    xdoc.LoadXml(e.Result.InnerXml.ToString());
+                    xdoc.LoadXml(e.Result.InnerXml);
                     XmlNode node1 = xdoc.GetElementsByTagName("data")[1];
                     // Each value is the text between the first two double quotes of the node's
                     // markup, which means its first attribute.
-                    Globals.CurrentSite.Intercept = double.Parse(getETValue(node1.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.Intercept = double.Parse(getETValue(node1.OuterXml), CultureInfo.InvariantCulture);
 
 
                     XmlNode node2 = xdoc.GetElementsByTagName("data")[2];
-                    Globals.CurrentSite.Slope = double.Parse(getETValue(node2.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.Slope = double.Parse(getETValue(node2.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node3 = xdoc.GetElementsByTagName("data")[3];
-                    Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(node3.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAmp1 = double.Parse(getETValue(node3.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node4 = xdoc.GetElementsByTagName("data")[4];
-                    Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(node4.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAng1 = double.Parse(getETValue(node4.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node5 = xdoc.GetElementsByTagName("data")[5];
-                    Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(node5.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAmp2 = double.Parse(getETValue(node5.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node6 = xdoc.GetElementsByTagName("data")[6];
-                    Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(node6.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAng2 = double.Parse(getETValue(node6.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node7 = xdoc.GetElementsByTagName("data")[7];
-                    Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(node7.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAmp3 = double.Parse(getETValue(node7.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node8 = xdoc.GetElementsByTagName("data")[8];
-                    Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(node8.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.EvapAng3 = double.Parse(getETValue(node8.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node9 = xdoc.GetElementsByTagName("data")[9];
-                    Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(node9.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAmp1 = double.Parse(getETValue(node9.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node10 = xdoc.GetElementsByTagName("data")[10];
-                    Globals.CurrentSite.MetAng1 = double.Parse(getETValue(node10.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAng1 = double.Parse(getETValue(node10.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node11 = xdoc.GetElementsByTagName("data")[11];
-                    Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(node11.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAmp2 = double.Parse(getETValue(node11.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node12 = xdoc.GetElementsByTagName("data")[12];
-                    Globals.CurrentSite.MetAng2 = double.Parse(getETValue(node12.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAng2 = double.Parse(getETValue(node12.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node13 = xdoc.GetElementsByTagName("data")[13];
-                    Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(node13.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAmp3 = double.Parse(getETValue(node13.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node14 = xdoc.GetElementsByTagName("data")[14];
-                    Globals.CurrentSite.MetAng3 = double.Parse(getETValue(node14.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetAng3 = double.Parse(getETValue(node14.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node15 = xdoc.GetElementsByTagName("data")[15];
                     
-                    Globals.CurrentSite.MetMean = double.Parse(getETValue(node15.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MetMean = double.Parse(getETValue(node15.OuterXml), CultureInfo.InvariantCulture);
 
                     XmlNode node16 = xdoc.GetElementsByTagName("data")[16];
 
 
-                    Globals.CurrentSite.MaxET = double.Parse(getETValue(node16.OuterXml.ToString()), CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.MaxET = double.Parse(getETValue(node16.OuterXml), CultureInfo.InvariantCulture);
 
 
                     // The advisor calculation runs before the schedule is displayed, so the

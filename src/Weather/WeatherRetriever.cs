@@ -124,8 +124,6 @@ namespace Welnedor.Weather
             WeatherObject resultWeather = new WeatherObject();
             try
             {
-               // Make sure everything's current and ready to go.
-                DateTime current = DateTime.Now.ToUniversalTime();
                 List<string[]> zipCodeList = new List<string[]>();
                 string[] Et = new string[12];
                 
@@ -143,7 +141,6 @@ namespace Welnedor.Weather
                     using (TeltetoWebservice svs = new TeltetoWebservice())
                     {
 
-                        string dateTime = current.Year.ToString() + "-" + current.Month.ToString() + "-" + current.Day.ToString() + " " + current.Hour.ToString() + ":" + current.Minute.ToString();
                         // Columns 4 and 3 of the CSV row are passed in that order; the result is
                         // read below as ET in inches at 0, then temperature, humidity and wind
                         // speed.
