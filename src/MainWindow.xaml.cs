@@ -14,7 +14,6 @@ namespace Welnedor
     using System.Windows.Controls.Primitives;
     using Welnedor.Messaging;
     using Welnedor.Controls;
-    using System.Windows.Documents;
     using Welnedor.Weather;
     using System.Diagnostics;
     using System.Windows.Interop;
@@ -222,19 +221,19 @@ namespace Welnedor
             Globals.MainWindow.cbRestrictions.SelectedIndex = -1;
             Globals.MainWindow.cbRestrictions.SelectedIndex = getRestrictionIndex((ScheduleTypes)Globals.MainWindow.previousRestriction);
 
-            switch ((int)Globals.CurrentSite.Restrictions.ScheduleType)
+            switch (Globals.CurrentSite.Restrictions.ScheduleType)
             {
-                case (int)ScheduleTypes.WateringDays:
+                case ScheduleTypes.WateringDays:
                     Globals.MainWindow.cbRestrictions.SelectedIndex = 1;
                     Globals.MainWindow.setRestrictionCalDays();
                     break;
-                case (int)ScheduleTypes.IntervalDays:
+                case ScheduleTypes.IntervalDays:
                     Globals.MainWindow.cbRestrictions.SelectedIndex = 0;
                     break;
-                case (int)ScheduleTypes.OddDays:
+                case ScheduleTypes.OddDays:
                     Globals.MainWindow.cbRestrictions.SelectedIndex = 2;
                     break;
-                case (int)ScheduleTypes.EvenDays:
+                case ScheduleTypes.EvenDays:
                     Globals.MainWindow.cbRestrictions.SelectedIndex = 3;
                     break;
                 default:
@@ -681,7 +680,7 @@ namespace Welnedor
         }
         #endregion
 
-        #region Settings Tab, Seasonal Adjust,  Proack Runtime
+        #region Settings Tab, Seasonal Adjust,  Program Runtime
         private void sZoneSeasonalAdjust_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             try
@@ -717,7 +716,7 @@ namespace Welnedor
                     // raises ValueChanged, which writes the same text back; this handler then
                     // parses it again with no further change.
                     if(intTextBoxString>=10)
-                        sZoneSeasonalAdjust.Value = (double)intTextBoxString;
+                        sZoneSeasonalAdjust.Value = intTextBoxString;
                 }
                 else
                 {
@@ -826,7 +825,7 @@ namespace Welnedor
                     _weather.GetDirectWeatherAsync(e.LocationToIdDict[mwl.SelectedLocation]);
                 }
             }
-            catch (Exception xc)
+            catch (Exception)
             {
 
             }
@@ -1103,8 +1102,6 @@ namespace Welnedor
 
         private void tbZipCode_KeyDown(object sender, KeyEventArgs e)
         {
-            string str = tbZipCode.Text;
-
             if (e.Key == Key.Return)
             {
                 // Enter runs the same path as clicking the forecast button.

@@ -264,13 +264,13 @@ namespace Welnedor
 
                 // Measuring uses the same width and format as drawing, so the advance matches the
                 // space the drawn text takes up.
-                System.Drawing.SizeF s = e.Graphics.MeasureString(Line, PrintFont, new System.Drawing.SizeF(e.MarginBounds.Size.Width, (float)e.MarginBounds.Size.Height), SF);
+                System.Drawing.SizeF s = e.Graphics.MeasureString(Line, PrintFont, new System.Drawing.SizeF(e.MarginBounds.Size.Width, e.MarginBounds.Size.Height), SF);
                 // A line that would cross the bottom margin goes, with every line after it, to the
                 // next page.
                 PageFull = PageFull || (yPos > e.MarginBounds.Top && yPos + s.Height > e.MarginBounds.Bottom);
                 if (!PageFull)
                 {
-                    e.Graphics.DrawString(Line, PrintFont, System.Drawing.Brushes.Black, new RectangleF(e.MarginBounds.Left, yPos, e.MarginBounds.Size.Width, (float)e.MarginBounds.Size.Height), SF);
+                    e.Graphics.DrawString(Line, PrintFont, System.Drawing.Brushes.Black, new RectangleF(e.MarginBounds.Left, yPos, e.MarginBounds.Size.Width, e.MarginBounds.Size.Height), SF);
                     PrintedLineCount++;
                 }
                 SF.Dispose();

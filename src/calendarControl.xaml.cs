@@ -39,7 +39,7 @@ namespace Welnedor
             // Set once here. The odd, even and interval checks all use the week containing this
             // moment.
             m_weekspan = System.DateTime.Now;
-            zoomTimeInterval = 60;
+            zoomTimeInterval = BASETIMEINTERVAL;
             // slotHeight is pixels per hour at the current zoom, while every grid row stays
             // BASESLOTHEIGHT tall and covers zoomTimeInterval minutes. Example: 60 gives 31.476,
             // 30 gives 62.952, 10 gives 188.856 and 5 gives 377.712.
@@ -122,7 +122,6 @@ namespace Welnedor
                     if (runtime <= 0) runtime = 1;  // at least 1 minute, to show
 
                     List<DateTime> progStartTimes = Globals.CurrentSite.ProgramList[s.ProgramIndex].StartTimes;
-                    List<bool> isStartTimeEnabled = Globals.CurrentSite.ProgramList[s.ProgramIndex].IsStartTimeEnabled;
 
                     // StartTimeOffset is in minutes and is added to the program start time, then
                     // scaled by slotHeight (pixels per hour). Example at 30-minute zoom
@@ -215,7 +214,6 @@ namespace Welnedor
         {
             ClearDays();
 
-            Program tempSelectedProgram;
             Program selectedProgram = Globals.SelectedProgram;
             // One list gathers the events of every program.
             List<ScheduledEvent> se = new List<ScheduledEvent>();
@@ -225,10 +223,6 @@ namespace Welnedor
                 // Globals.SelectedProgram is temporarily set to each program in turn and put back
                 // at the end. Anything reading it during this loop sees the program being drawn.
                 Globals.SelectedProgram = p;
-                tempSelectedProgram = Globals.SelectedProgram;
-
-                TextBlock txt = new TextBlock();
-                txt.Text = "1";
 
                 // Zones in one program run back to back, so each zone's blocks start where the
                 // previous zone's runtime ended. Example: runtimes 10 and 15 give offsets 0, 10
@@ -236,16 +230,15 @@ namespace Welnedor
                 int globalZoneRuntimeOffset = 0;
 
                 // go through each zone subscribed in this program
-                for (int i = 0; i < tempSelectedProgram.SubscribedZoneList.Count; i++)
+                for (int i = 0; i < p.SubscribedZoneList.Count; i++)
                 {
-                    List<DateTime> progStartTimes = tempSelectedProgram.StartTimes;
-                    List<bool> isStartTimeEnabled = tempSelectedProgram.IsStartTimeEnabled;
+                    List<bool> isStartTimeEnabled = p.IsStartTimeEnabled;
 
                     // go through all the zones to find the one this schedule event\object belongs to
                     foreach (Zone z in Globals.CurrentSite.ZoneList)
                     {
                         // pattern to follow when drawing a zone in a program's calendar
-                        if (z.Index == tempSelectedProgram.SubscribedZoneList[i])
+                        if (z.Index == p.SubscribedZoneList[i])
                         {
                             // which program should i put it in?
                             // which day of the week? what time interval should it start and end at?
@@ -258,7 +251,7 @@ namespace Welnedor
                                 // entries, or this index throws.
                                 if (isStartTimeEnabled[x] == true)
                                 {
-                                    ScheduledEvent scheduledEvent = new ScheduledEvent(tempSelectedProgram.SubscribedZoneList[i], tempSelectedProgram.Index, x, globalZoneRuntimeOffset);
+                                    ScheduledEvent scheduledEvent = new ScheduledEvent(p.SubscribedZoneList[i], p.Index, x, globalZoneRuntimeOffset);
                                     se.Add(scheduledEvent);
 
                                     #region SetupRectangleButtons
@@ -704,7 +697,7 @@ namespace Welnedor
         {            
             slotHeight = BASESLOTHEIGHT/((double)zoomTimeInterval/BASETIMEINTERVAL);
             // The height is rebuilt by summing the rows below, so it must start from zero.
-            intervalGrid.Height = (double)0;// reset height
+            intervalGrid.Height = 0;// reset height
             intervalGrid.Children.Clear();
             timeCanvas.Children.Clear();
         
@@ -732,7 +725,7 @@ namespace Welnedor
                 txt.Foreground = System.Windows.Media.Brushes.Black;
                 // The labels use a 12-hour clock with AM/PM and step by zoomTimeInterval.
                 txt.Text = time.ToString("hh:mm tt");
-                txt.Width = (double)51.264F;
+                txt.Width = 51.264F;
                 txt.Height = BASESLOTHEIGHT;
                 // The 8-pixel offset places each label inside its row rather than on the border.
                 txt.Margin = new Thickness(8, 8 + BASESLOTHEIGHT * i, 0, 0);
@@ -761,7 +754,7 @@ namespace Welnedor
             // finds the top of the earliest enabled start.
             for (int x = 0; x < Globals.SelectedProgram.StartTimes.Count; x++)
                 if (Globals.SelectedProgram.IsStartTimeEnabled[x])
-                    minOffset = Math.Min((Globals.SelectedProgram.StartTimes[x].Hour + (double)Globals.SelectedProgram.StartTimes[x].Minute / 60) * slotHeight, minOffset);
+                    minOffset = Math.Min((Globals.SelectedProgram.StartTimes[x].Hour + (double)Globals.SelectedProgram.StartTimes[x].Minute / BASETIMEINTERVAL) * slotHeight, minOffset);
 
             // When no start time is enabled, minOffset stays at MaxValue and no scrolling happens.
             if (minOffset != double.MaxValue)

@@ -196,7 +196,7 @@ namespace Welnedor.Dialogs
                 Globals.MainWindow.tbZipCode.Text = txtZipCode.Text;
                 Globals.CurrentSite.LocationName = txtZipCode.Text;
                 // Index 0 is "Yes" in cbMVPump, so only that entry sets MVPump to true.
-                Globals.CurrentSite.MVPump = cbMVPump.SelectedIndex == 0 ? true : false;
+                Globals.CurrentSite.MVPump = cbMVPump.SelectedIndex == 0;
                 // The start time is stored as minutes after midnight, with hour 12 counted as 0 as
                 // the hour handler does. For example, "06" and "30" give 6 * 60 + 30 = 390.
                 Globals.CurrentSite.AdvisorStartTime = (int.Parse(tbDefaultHr.Text) % 12 * 60) + int.Parse(tbDefaultMin.Text);

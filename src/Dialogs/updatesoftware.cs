@@ -309,7 +309,7 @@ namespace Welnedor.Dialogs
                 if (bytesRead > 0)
                 {
                     reqState.bytesRead += bytesRead;
-                    double percentDone = ((double)reqState.bytesRead / (double)reqState.totalBytes) * 100;
+                    double percentDone = ((double)reqState.bytesRead / reqState.totalBytes) * 100;
                     TimeSpan ts = DateTime.Now - reqState.transferStart;
                     double bytesPerSecond = reqState.bytesRead * 1000f / (ts.TotalMilliseconds * 1024d);
 
