@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Welnedor.DataStructures;
-using System.IO.Ports;
 
 namespace Welnedor
 {

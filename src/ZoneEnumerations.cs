@@ -1,9 +1,3 @@
-using System.Windows;
-
-using ExtendGlass;
-using Welnedor.Messaging;
-using Welnedor.Valnetra_Telteto;
-
 namespace Welnedor
 {
     /// <summary>

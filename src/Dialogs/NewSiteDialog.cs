@@ -9,7 +9,6 @@ using Welnedor.Tools;
 using Welnedor.Messaging;
 using Welnedor.DataStructures;
 using System.IO;
-using Welnedor.Dialogs;
 
 namespace Welnedor.Dialogs
 {

@@ -1,9 +1,6 @@
 using System.Web;
 using System.Web.Services;
 
-using UsbComm;
-using UsbBulkDevice = UsbComm.Device;
-
 using Welnedor.com.valbenex.valnetra;
 using Welnedor.Messaging;
 

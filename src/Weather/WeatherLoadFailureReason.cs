@@ -1,10 +1,3 @@
-using System.Windows;
-using System.Xml.Serialization;
-
-using ExtendGlass;
-using Welnedor.Messaging;
-using Welnedor.com.velrelix.weather;
-
 namespace Welnedor.Weather
 {
     /// <summary>

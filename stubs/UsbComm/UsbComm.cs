@@ -12,13 +12,6 @@ namespace UsbComm
         /// </summary>
         public static bool IsDevicePresent { get { return false; } }
     }
-
-    /// <summary>
-    /// The controller device; the program only names the type.
-    /// </summary>
-    public class Device
-    {
-    }
 }
 
 namespace UsbComm.Tools
