@@ -94,9 +94,9 @@ namespace Welnedor
 
             for(int i = 0; i < Globals.CurrentSite.ProgramList.Count; i++)
             {
-                for (int j = 0; j < Globals.CurrentSite.ProgramList[i].StartTimeEnables.Count; j++)
+                for (int j = 0; j < Globals.CurrentSite.ProgramList[i].IsStartTimeEnabled.Count; j++)
                 {
-                    if (Globals.CurrentSite.ProgramList[i].StartTimeEnables[j] == true)
+                    if (Globals.CurrentSite.ProgramList[i].IsStartTimeEnabled[j] == true)
                     {
                         NoEvents = true;
                         break;
@@ -120,9 +120,9 @@ namespace Welnedor
                     int TimeCount = 0;
                     Program ThisProgram = Globals.CurrentSite.ProgramList[i];
 
-                    for (int j = 0; j < ThisProgram.StartTimeEnables.Count; j++)
+                    for (int j = 0; j < ThisProgram.IsStartTimeEnabled.Count; j++)
                     {
-                        if (ThisProgram.StartTimeEnables[j] == true)
+                        if (ThisProgram.IsStartTimeEnabled[j] == true)
                             TimeCount++;
                     }
 
@@ -143,9 +143,9 @@ namespace Welnedor
 
                     // Numbering counts only enabled times, so slots 0 and 2 enabled print as 1)
                     // and 2).
-                    for (int j = 0; j < ThisProgram.StartTimeEnables.Count; j++)
+                    for (int j = 0; j < ThisProgram.IsStartTimeEnabled.Count; j++)
                     {
-                        if (ThisProgram.StartTimeEnables[j] == true)
+                        if (ThisProgram.IsStartTimeEnabled[j] == true)
                         {
                             PrintedOutput.Add(String.Format("   {0}) {1}", ++ShownTimeCount, ThisProgram.StartTimes[j]));
                         }

@@ -65,15 +65,6 @@ namespace Welnedor.DataStructures
 			}
 		}
 
-		public List<bool> StartTimeEnables
-		{
-			get
-			{
-				return isStartTimeEnabled;
-			}
-		}
-
-
 		public List<DateTime> StartTimes
 		{
 			get
