@@ -105,7 +105,6 @@ namespace Welnedor.Dialogs
 
                 // Setup data binding for zone comboboxes.
                 BindingTools.AddDataBinding("Exposure", obj.Zone, Selector.SelectedIndexProperty, cbExposure, BindingConverters.EnumIntConverter.Converter);
-                BindingTools.AddDataBinding("Exposure", obj.Zone, Selector.SelectedIndexProperty, cbExposure, BindingConverters.EnumIntConverter.Converter);
                 BindingTools.AddDataBinding("Sprinkler", obj.Zone, Selector.SelectedIndexProperty, cbSprinkler, BindingConverters.EnumIntConverter.Converter);
                 BindingTools.AddDataBinding("Plant", obj.Zone, Selector.SelectedIndexProperty, cbPlant, BindingConverters.EnumIntConverter.Converter);
                 BindingTools.AddDataBinding("Slope", obj.Zone, Selector.SelectedIndexProperty, cbSlope, BindingConverters.EnumIntConverter.Converter);
@@ -156,7 +155,6 @@ namespace Welnedor.Dialogs
                 else
                 {
                     Close();
-                    Globals.MainWindow.m_manualMode = false;
                     Globals.MainWindow.m_manualMode = true;
                     // The main window comes back to the first zone, so the zone list must not be
                     // empty when finishing.
