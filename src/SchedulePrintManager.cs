@@ -90,7 +90,7 @@ namespace Welnedor
             // This flag becomes true as soon as any program has an enabled start time. Both loops
             // stop at the first hit, since one is enough to choose between the "None" line and the
             // full listing.
-            bool NoEvents = false;
+            bool HasEvents = false;
 
             for(int i = 0; i < Globals.CurrentSite.ProgramList.Count; i++)
             {
@@ -98,16 +98,16 @@ namespace Welnedor
                 {
                     if (Globals.CurrentSite.ProgramList[i].IsStartTimeEnabled[j] == true)
                     {
-                        NoEvents = true;
+                        HasEvents = true;
                         break;
                     }
                 }
 
-                if (NoEvents == true)
+                if (HasEvents == true)
                     break;
             }
 
-            if (NoEvents == false)
+            if (HasEvents == false)
             {
                 PrintedOutput.Add("Scheduled Events: None");
             }
