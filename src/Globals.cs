@@ -25,7 +25,7 @@ namespace Welnedor
 		public static Site CurrentSite { get { return currentSite; } set { currentSite = value; } }
 
 		/// <summary>
-		///  Constants Start Tiems
+		///  Constants Start Times
 		/// </summary>
 		public static int MaximumStartTime { get {return MAXSTARTTIME; } set { MAXSTARTTIME = value;} }
 		/// <summary>

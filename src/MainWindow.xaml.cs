@@ -840,7 +840,7 @@ namespace Welnedor
         private void weather_WeatherLoadedAsync(object sender, WeatherCompletedAsyncEventArgs e)
         {
             // Any exception below is swallowed, leaving the site fields set up to that point.
-            List<string[]> sList = new List<string[]>();
+            List<string[]> zipCodeList = new List<string[]>();
             try
             {
                 pbForecastProgress.Visibility = Visibility.Hidden;
@@ -851,11 +851,11 @@ namespace Welnedor
                 Globals.CurrentSite.Humidity = e.Result.AverageHumidity;
                 Globals.CurrentSite.Wind = e.Result.AverageWindSpeed;
                 Globals.CurrentSite.DailyET = e.Result.ET;
-                sList = getLatLon(Globals.CurrentSite.LocationName);
-                if (sList.Count > 0)
+                zipCodeList = getLatLon(Globals.CurrentSite.LocationName);
+                if (zipCodeList.Count > 0)
                 {
-                    Globals.CurrentSite.Latitude = Double.Parse(sList[0][3], CultureInfo.InvariantCulture);
-                    Globals.CurrentSite.Longitude = Double.Parse(sList[0][4], CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.Latitude = Double.Parse(zipCodeList[0][3], CultureInfo.InvariantCulture);
+                    Globals.CurrentSite.Longitude = Double.Parse(zipCodeList[0][4], CultureInfo.InvariantCulture);
                 }
                 else {
                     // When the zip is not found in the local table, these fixed coordinates are

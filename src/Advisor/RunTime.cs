@@ -233,7 +233,7 @@ namespace Welnedor.Advisor
             double inverseRelativeDistance;
             double declinationOfSun;
             double sunSetAngle;
-            double extraterrestialSolarRadiation;
+            double extraterrestrialSolarRadiation;
             double netLongWaveRadiation;
             double clearSkySolarRadiation;
             double netShortWaveRadiation;
@@ -265,16 +265,16 @@ namespace Welnedor.Advisor
                 sunSetAngle = Math.Acos(-1.0 * Math.Tan(phi) * Math.Tan((declinationOfSun)));
 
                 // Extraterrestrial Radiation, MJ m-2 day-1
-                extraterrestialSolarRadiation = ((24.0 * 60.0 / Math.PI) * 0.0820 
+                extraterrestrialSolarRadiation = ((24.0 * 60.0 / Math.PI) * 0.0820 
                                                  * inverseRelativeDistance 
                                                  * (sunSetAngle * Math.Sin(phi) * Math.Sin(declinationOfSun) 
                                                  + Math.Cos(phi) * Math.Cos(declinationOfSun) * Math.Sin(sunSetAngle))) ;
 
                 // Solar Radiation calculated using empirical equation (35);
-                SolarRadiation = (0.25 + 0.5 * Exposure) * extraterrestialSolarRadiation ;
+                SolarRadiation = (0.25 + 0.5 * Exposure) * extraterrestrialSolarRadiation ;
 
                 // Clear Sky Solar Radiation calculated using equation (37). Used if no observed values provided.
-                clearSkySolarRadiation = 0.752 * extraterrestialSolarRadiation;
+                clearSkySolarRadiation = 0.752 * extraterrestrialSolarRadiation;
 
                 // Computation of net shortwave radiation, MJ/(m2 day-1)
                 netShortWaveRadiation = (1.0 - albedo) * SolarRadiation;    // Eq. 38

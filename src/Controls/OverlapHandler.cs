@@ -288,14 +288,14 @@ namespace Welnedor.Controls {
 		/// interval. Each level narrows to the intersection and drops the slot already used. Every
 		/// other slot's run is assumed to be as long as end minus start.
 		/// </summary>
-		private int Overlaps(int start, int end, List<int> wEvents)
+		private int Overlaps(int start, int end, List<int> events)
 		{
 			int overlaps = 0;
 			// At deeper levels, end minus start is the shrinking intersection, not the program
 			// run.
 			int MaxDuration = end - start;	//given ...
 
-			foreach (int eventIndex in wEvents)
+			foreach (int eventIndex in events)
 			{
 				int onTime = Globals.SelectedProgram.StartTimes[eventIndex].Hour * 60 + Globals.SelectedProgram.StartTimes[eventIndex].Minute;
 				int offTime = onTime + MaxDuration;
@@ -304,7 +304,7 @@ namespace Welnedor.Controls {
 				if (tstart < tend)
 				{
 					List<int> newOverlaps = new List<int>();
-					foreach (int otherEvent in wEvents)
+					foreach (int otherEvent in events)
 					{
 						if (otherEvent != eventIndex)
 							newOverlaps.Add(otherEvent);
