@@ -73,7 +73,7 @@ namespace Welnedor
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Gets/Sets the Zone index for this TimeInput object
+        /// Gets/Sets the start time index for this TimeInput object
         /// </summary>
         public int Index { get { return index; } set { index = value; } }
         /// <summary>

@@ -83,7 +83,7 @@ namespace Welnedor.Dialogs
         {
             try
             {
-                // Set the xBind1 AutoSaveWhenSend check box data binding.
+                // Set the AutoSaveWhenSend check box data binding.
                 BindingTools.AddDataBinding("AutoSaveWhenSend", Preferences.Current, ToggleButton.IsCheckedProperty,
                     ckAutoSaveWhenSend);
                 // Set the DefaultFileName binding.
