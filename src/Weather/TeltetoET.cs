@@ -144,7 +144,7 @@ namespace Welnedor.Weather
                     Globals.MainWindow.displayETSchedule();
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     if (ValnetraMessage.ShowOkCancel("The software failed in retrieving the scheduling information. Would you like to try again?", "Failed in retrieving data"))
                     {
@@ -257,7 +257,7 @@ namespace Welnedor.Weather
 
                 Globals.MainWindow.displayETSchedule();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 if (ValnetraMessage.ShowOkCancel("The software failed in retrieving the scheduling information. Would you like to try again?", "Failed in retrieving data"))
                 {

@@ -158,14 +158,14 @@ namespace Welnedor.Weather
              }
 
             }
-            catch (WebException ex)
+            catch (WebException)
             {
                 // If webexception occurs we don't have an internet connection.
                 OnWeatherLoadFailed(new WeatherLoadFailedEventArgs(WeatherLoadFailureReason.NotConnectedToInternet));
                 // Returning here keeps a failed lookup from also raising the loaded event.
                 return;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Something odd must've happened, but we do need to let the user know. 
                 OnWeatherLoadFailed(new WeatherLoadFailedEventArgs(WeatherLoadFailureReason.InvalidSearchText));
@@ -203,13 +203,13 @@ namespace Welnedor.Weather
                     possibleLocations.Add(locations[i].InnerText, locations[i].Attributes[0].Value);
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
                 // If webexception occurs we don't have an internet connection.
                 OnWeatherLoadFailed(new WeatherLoadFailedEventArgs(WeatherLoadFailureReason.NotConnectedToInternet));
                 return null; 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Something odd must've happened, but we do need to let the user know. 
                 OnWeatherLoadFailed(new WeatherLoadFailedEventArgs(WeatherLoadFailureReason.InvalidSearchText));
